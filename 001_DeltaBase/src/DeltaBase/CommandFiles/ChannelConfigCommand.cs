@@ -1,0 +1,26 @@
+using Valmebex.Logger.DeltaSeries.Fields;
+
+namespace Valmebex.Logger.DeltaSeries.Commands
+{
+    public abstract class ChannelConfigCommand : NumberedCommand
+    {
+        #region Properties
+        public abstract FieldTimeInterval LogInterval { get; }
+        public abstract FieldTimeInterval SampleInterval { get; }
+        public abstract FieldFlag Enabled { get; }
+        public abstract FieldFlag MessagingEnabled { get; }
+        public abstract FieldTimeInterval MinMaxSampleInterval { get; }
+        public abstract FieldTimeInterval SMSDataInterval { get; }
+        public abstract FieldSMSMessageType SMSMessageType { get; }
+        public abstract FieldLoggingFunctionEnum ChannelDescriptionEnum { get; }
+        public abstract FieldUnits UnitsEnum { get; }
+        public abstract FieldFlag IsShadowChannel { get; }
+        #endregion
+
+        public ChannelConfigCommand(string strCommandPrefix, int intNumber, string strSendPrefix, string strReceivePrefix)
+            : base(strCommandPrefix, intNumber)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Valmebex.Logger.Utility;
+
+namespace Valmebex.Logger.DeltaSeries.Enumerations
+{
+    public enum DeltaFileAttribute
+    {
+        Unknown = 0x00,
+        Read_Only = 0x01,
+        Hidden = 0x02,
+        System = 0x04,
+        Volume_Label = 0x08,
+        Directory = 10,
+        Archive = 20
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using DalleRex.Logger;
+using Valmebex.Logger.DeltaSeries.Fields;
+
+namespace Valmebex.Logger.DeltaSeries.Commands
+{
+    public class FileReadLine : DeltaCommand
+    {
+        public FieldString FilePath { get { return (FieldString)Fields[0]; } }
+
+        public FieldUInt16 LineNumber { get { return (FieldUInt16)Fields[1]; } }
+
+        public FieldString Line { get { return (FieldString)Fields[2]; } }
+
+        public FileReadLine(string strSendPrefix, string strReceivePrefix)
+            : base("FRL", strSendPrefix, strReceivePrefix)
+        {
+            Fields.Add(new FieldString());
+            Fields.Add(new FieldUInt16());
+            Fields.Add(new FieldString());
+        }
+
+        protected override bool OnParse(string strCommand, out CommandFormatErrorReport error)
+        {
+            throw new Exception("Needs custom parsing for File Read Command.");
+        }
+
+        public override string ToString(CommandFormat changesOnly)
+        {
+            throw new Exception("Needs custom ToString for File Read Command. Might not need changing but needs checking!");
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using DalleRex.PrimeLogControl.Exceptions;
+
+namespace DalleRex.PrimeLogControl
+{
+    /// <summary>
+	/// Conductivity Logging Function
+	/// </summary>
+	public class ConductivityApplication : AnalogueApplication
+	{
+		/// <summary>
+        /// Default: ctor 
+		/// </summary>
+		public ConductivityApplication()
+		{
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using DalleRex.PrimeLogControl.Exceptions;
+
+namespace DalleRex.PrimeLogControl
+{
+    /// <summary>
+	/// DissolvedOxygen Logging Function
+	/// </summary>
+	public class DissolvedOxygenApplication : AnalogueApplication
+	{
+		/// <summary>
+        /// Default: ctor 
+		/// </summary>
+		public DissolvedOxygenApplication()
+		{
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using DalleRex.PrimeLogControl.Exceptions;
+
+namespace DalleRex.PrimeLogControl
+{
+    /// <summary>
+	/// PH Logging Function
+	/// </summary>
+	public class PHApplication : AnalogueApplication
+	{
+		/// <summary>
+        /// Default: ctor 
+		/// </summary>
+		public PHApplication()
+		{
+		}
+	}
+}

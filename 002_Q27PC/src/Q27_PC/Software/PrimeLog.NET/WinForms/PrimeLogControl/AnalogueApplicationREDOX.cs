@@ -1,0 +1,17 @@
+using DalleRex.PrimeLogControl.Exceptions;
+
+namespace DalleRex.PrimeLogControl
+{
+    /// <summary>
+	/// REDOX Logging Function
+	/// </summary>
+	public class REDOXApplication : AnalogueApplication
+	{
+		/// <summary>
+        /// Default: ctor 
+		/// </summary>
+		public REDOXApplication()
+		{
+		}
+	}
+}

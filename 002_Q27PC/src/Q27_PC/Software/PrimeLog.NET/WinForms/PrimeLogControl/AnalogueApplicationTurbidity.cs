@@ -1,0 +1,17 @@
+using DalleRex.PrimeLogControl.Exceptions;
+
+namespace DalleRex.PrimeLogControl
+{
+    /// <summary>
+	/// Turbidity Logging Function
+	/// </summary>
+	public class TurbidityApplication : AnalogueApplication
+	{
+		/// <summary>
+        /// Default: ctor
+		/// </summary>
+		public TurbidityApplication()
+		{
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using DalleRex.PrimeLogControl.Exceptions;
+
+namespace DalleRex.PrimeLogControl
+{
+    /// <summary>
+	/// Volume Logging Function
+	/// </summary>
+	public class VolumeApplication : AnalogueApplication
+	{
+		/// <summary>
+        /// Default: ctor 
+		/// </summary>
+		public VolumeApplication()
+		{
+		}
+	}
+}
