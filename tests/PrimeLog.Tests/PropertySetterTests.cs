@@ -1,0 +1,38 @@
+using Valmebex.CommonLib;
+using Xunit;
+
+namespace PrimeLog.Tests
+{
+    public class PropertySetterTests
+    {
+        public class Site
+        {
+            public string Name { get; set; }
+            public int Interval { get; set; }
+        }
+
+        [Fact]
+        public void SetCheckSnapshotAndMergeOnFlatPaths()
+        {
+            Site site = new Site { Name = "Old", Interval = 15 };
+            PropertySetterCollection setters = new PropertySetterCollection { new PropertySetter("Name", "Weir 3"), new PropertySetter("Interval", 5) };
+
+            PropertySetterCollection before = setters.GetCurrentState(site);
+            Assert.False(setters.CheckValues(site));
+            PropertySetterCollection inverse;
+            Assert.True(setters.Set(site, out inverse));
+            Assert.Equal("Weir 3", site.Name);
+            Assert.Equal(5, site.Interval);
+            Assert.True(setters.CheckValues(site));
+
+            Assert.True(inverse.Set(site));
+            Assert.Equal("Old", site.Name);
+            Assert.True(before.CheckValues(site));
+
+            PropertySetterCollection merged = setters.Merge(new PropertySetterCollection { new PropertySetter("Name", "x"), new PropertySetter("Missing", 1) });
+            Assert.Equal(3, merged.Count);
+            Assert.Equal("Weir 3", merged[0].Value);
+            Assert.False(merged.Set(site));
+        }
+    }
+}
