@@ -1,6 +1,5 @@
 using Valmebex.Logger.DeltaSeries.Commands;
 using Valmebex.Logger.DeltaSeries.Fields;
-using DalleRex.Properties;
 
 namespace Valmebex.Logger.DeltaSeries
 {

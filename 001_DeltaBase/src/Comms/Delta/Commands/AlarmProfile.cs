@@ -60,7 +60,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             if (this.ProfileValueChanged != null)
             {
                 this.ProfileValueChanged(this,
-                    new ProfileValueChangedEventArgs(this.Fields.IndexOf(sender as FieldNullableFloat), Convert.ToDouble(e.NewValue)));
+                    new ProfileValueChangedEventArgs(this.Fields.IndexOf(sender as FieldNullableFloat21), Convert.ToDouble(e.NewValue)));
             }
         }
 

@@ -1,5 +1,4 @@
 using System;
-using Valmebex.Logger.DeltaSeries.Commands.Commands;
 using Valmebex.Logger.DeltaSeries.Fields;
 
 namespace Valmebex.Logger.DeltaSeries.Commands
@@ -184,7 +183,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
                 NotifyPropertyChanged("LoggingEnd");
         }
 
-        protected override bool OnParse(string strCommand, out DeltaErrorReporting.CommandFormatErrorReport error)
+        protected override bool OnParse(string strCommand, out CommandFormatErrorReport error)
         {
             bool result = base.OnParse(strCommand, out error);
             SetCyclicLoggingFromParse();

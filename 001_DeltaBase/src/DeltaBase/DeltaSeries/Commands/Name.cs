@@ -1,7 +1,4 @@
 using Valmebex.Logger.DeltaSeries.Fields;
-using Valmebex.Logger.Utility;
-using Valmebex.Logger.DeltaSeries.Commands.Base;
-using Valmebex.Logger.DeltaSeries.Commands.Commands;
 
 namespace Valmebex.Logger.DeltaSeries.Commands
 {

@@ -1,7 +1,5 @@
 using System;
-using Valmebex.Logger.DeltaSeries.Commands.Base;
 using Valmebex.Logger.DeltaSeries.Fields;
-using Valmebex.Logger.Utility;
 
 namespace Valmebex.Logger.DeltaSeries.Commands
 {
@@ -48,7 +46,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         //---------------------------------------------------------------------
         // Methods
         //---------------------------------------------------------------------
-        protected override bool OnParse(string strCommand, out DeltaErrorReporting.CommandFormatErrorReport error)
+        protected override bool OnParse(string strCommand, out CommandFormatErrorReport error)
         {
             strCommand = strCommand.Replace(":", "=");
             return base.OnParse(strCommand, out error);

@@ -1,4 +1,3 @@
-using Valmebex.Logger.DeltaSeries.Commands.Base;
 using Valmebex.Logger.DeltaSeries.Fields;
 
 namespace Valmebex.Logger.DeltaSeries.Commands

@@ -1,8 +1,5 @@
 using System.Linq;
 using Valmebex.Logger.DeltaSeries.Fields;
-using Valmebex.Logger.Utility;
-using Valmebex.Logger.DeltaSeries.Commands.Base;
-using Valmebex.Logger.DeltaSeries.Commands.Commands;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Valmebex.Logger.DeltaSeries.Commands

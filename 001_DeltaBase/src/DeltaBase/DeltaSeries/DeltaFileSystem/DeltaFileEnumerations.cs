@@ -1,4 +1,3 @@
-using Valmebex.Logger.Utility;
 
 namespace Valmebex.Logger.DeltaSeries.Enumerations
 {

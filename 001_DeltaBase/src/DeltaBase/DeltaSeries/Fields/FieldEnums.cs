@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Valmebex.Logger.Utility;
 
 namespace Valmebex.Logger.DeltaSeries
 {
@@ -110,6 +109,11 @@ namespace Valmebex.Logger.DeltaSeries
         /// Bi-directional flow A as FLOW pulses and B as reverse direction indicator
         /// </summary>
         PulsesAInverseB     = 6,
+
+        /// <summary>
+        /// A current-loop pulse counter on A
+        /// </summary>
+        CurrentLoopPulseCounter = 7,
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Valmebex.Logger.Utility;
 
 namespace Valmebex.Logger.DeltaSeries.Firmware
 {

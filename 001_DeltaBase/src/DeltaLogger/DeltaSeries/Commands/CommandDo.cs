@@ -8,8 +8,8 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 		public Do(string targetScript,string outputPath, string sendPrefix, string receivePrefix):
 			base("DO", sendPrefix, receivePrefix)
 		{
-			Fields.Add(new Fields.FieldString(targetScript) { Priority = Fields.FieldPriority.Always });
-			Fields.Add(new Fields.FieldString(outputPath) { Priority = Fields.FieldPriority.Always });
+			Fields.Add(new Fields.FieldString(targetScript) { Priority = Valmebex.Logger.DeltaSeries.Fields.FieldPriority.Always });
+			Fields.Add(new Fields.FieldString(outputPath) { Priority = Valmebex.Logger.DeltaSeries.Fields.FieldPriority.Always });
 		}
 	}
 

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using Valmebex.Logger.CommonInterfaces;
 using Valmebex.Logger.DeltaSeries.Additions;
 using DalleRex.CommonData;
 using Valmebex.Logger.DeltaSeries.Fields;
-using Valmebex.Logger.DeltaSeries.Parser;
 
 namespace Valmebex.Logger.DeltaSeries.Commands
 {

@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 namespace Valmebex.Logger.DeltaSeries.Commands
 {
     using Fields;
-    using Valmebex.Logger.CommonInterfaces;
 
     /// <summary>
     /// Serializable class for the ACO command

@@ -1,5 +1,4 @@
 using System;
-using DalleRex.Logger;
 using DalleRex.CommonLib;
 using System.Globalization;
 

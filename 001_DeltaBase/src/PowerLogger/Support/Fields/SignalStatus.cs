@@ -1,6 +1,3 @@
-using DalleRex.Logger;
-using Valmebex.Logger.DeltaSeries.Utilities;
-using CommonData.EntityLayer;
 
 namespace Valmebex.Logger.DeltaSeries.Fields
 {

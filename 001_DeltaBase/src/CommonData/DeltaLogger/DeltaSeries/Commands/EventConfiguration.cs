@@ -9,9 +9,9 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 			Fields.Add(new Fields.FieldEventTypeEnum());
 			Fields.Add(new Fields.FieldFloat());
 			Fields.Add(new Fields.FieldFlag());
-			EventType.Priority = Fields.FieldPriority.AlwaysNeverQuery;
-			EventValue.Priority = Fields.FieldPriority.AlwaysNeverQuery;
-			IsActiveOnHigh.Priority = Fields.FieldPriority.AlwaysNeverQuery;
+			EventType.Priority = Valmebex.Logger.DeltaSeries.Fields.FieldPriority.AlwaysNeverQuery;
+			EventValue.Priority = Valmebex.Logger.DeltaSeries.Fields.FieldPriority.AlwaysNeverQuery;
+			IsActiveOnHigh.Priority = Valmebex.Logger.DeltaSeries.Fields.FieldPriority.AlwaysNeverQuery;
 			IsVolatile = false;
 			foreach (Fields.FieldBase item in Fields)
 			{

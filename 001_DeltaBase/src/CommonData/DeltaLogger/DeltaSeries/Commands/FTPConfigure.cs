@@ -10,7 +10,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 			Fields.Add(new Fields.FieldString());
 			Fields.Add(new Fields.FieldString());
 			Fields.Add(new Fields.FieldPassword());
-			Password.Priority = Fields.FieldPriority.OnlyWhenChanged;
+			Password.Priority = Valmebex.Logger.DeltaSeries.Fields.FieldPriority.OnlyWhenChanged;
 			IsVolatile = false;
 		}
 

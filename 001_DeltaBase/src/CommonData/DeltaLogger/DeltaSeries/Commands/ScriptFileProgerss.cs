@@ -19,7 +19,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 		public ScriptFileProgress(string sendPrefix, string receivePrefix)
 			: base("SFP", sendPrefix, receivePrefix)
 		{
-			Fields.Add(new Fields.FieldInt32(0) { Priority = Fields.FieldPriority.Always });
+			Fields.Add(new Fields.FieldInt32(0) { Priority = Valmebex.Logger.DeltaSeries.Fields.FieldPriority.Always });
 		}
 	}
 }

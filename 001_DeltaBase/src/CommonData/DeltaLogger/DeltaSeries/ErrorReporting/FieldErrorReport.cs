@@ -12,5 +12,10 @@ namespace Valmebex.Logger.DeltaSeries.ErrorReporting
 		{
 			return Reason;
 		}
+
+		protected override string GetCategoryName()
+		{
+			return string.Format(Resources.String_ErrorType_ValueInvalid, PropertyName);
+		}
 	}
 }

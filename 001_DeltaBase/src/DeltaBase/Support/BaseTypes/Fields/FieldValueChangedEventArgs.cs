@@ -1,6 +1,4 @@
 using System;
-using DalleRex.Logger;
-using Valmebex.Logger.DeltaSeries.Utilities;
 
 namespace Valmebex.Logger.DeltaSeries.Fields
 {

@@ -1,5 +1,4 @@
 using System;
-using DalleRex.Logger;
 
 namespace Valmebex.Logger.DeltaSeries.Fields
 {

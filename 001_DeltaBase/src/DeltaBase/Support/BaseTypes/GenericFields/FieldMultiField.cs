@@ -5,7 +5,7 @@ namespace Valmebex.Logger.DeltaSeries.CommonLib_Files.GenericFields
 {
     public abstract class FieldMultiField : FieldBase
     {
-        List<FieldBase> m_Fields = new List<FieldBase>();
+        protected List<FieldBase> m_Fields = new List<FieldBase>();
 
         protected override void OnAcceptChanges()
         {

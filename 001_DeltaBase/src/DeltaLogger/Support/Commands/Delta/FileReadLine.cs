@@ -1,5 +1,4 @@
 using System;
-using DalleRex.Logger;
 using Valmebex.Logger.DeltaSeries.Fields;
 
 namespace Valmebex.Logger.DeltaSeries.Commands

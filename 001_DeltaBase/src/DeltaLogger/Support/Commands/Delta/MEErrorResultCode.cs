@@ -1,5 +1,4 @@
 using System;
-using DalleRex.Logger;
 using Valmebex.Logger.DeltaSeries.Fields;
 using Valmebex.Logger.DeltaSeries.ErrorReporting;
 

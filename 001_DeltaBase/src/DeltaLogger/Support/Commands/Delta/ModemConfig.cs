@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using Valmebex.Logger.DeltaSeries.Fields;
-using Valmebex.Logger.DeltaSeries.SocketDevice;
-using DalleRex.Logger;
 
 namespace Valmebex.Logger.DeltaSeries.Commands
 {

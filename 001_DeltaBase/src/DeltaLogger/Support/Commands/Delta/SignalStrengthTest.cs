@@ -1,5 +1,4 @@
 using Valmebex.Logger.DeltaSeries.Fields;
-using DalleRex.Properties;
 
 namespace Valmebex.Logger.DeltaSeries.Commands
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Valmebex.Logger.DeltaSeries.Exceptions;
 using Valmebex.Logger.DeltaSeries.Additions;
 using DalleRex.CommonLib;
 

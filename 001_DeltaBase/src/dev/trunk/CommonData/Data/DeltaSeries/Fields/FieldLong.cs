@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 
-using Valmebex.Logger.DeltaSeries.Exceptions;
 using DalleRex.CommonLib;
 
 namespace Valmebex.Logger.DeltaSeries.Fields

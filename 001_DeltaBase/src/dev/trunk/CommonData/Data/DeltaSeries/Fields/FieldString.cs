@@ -1,6 +1,5 @@
 using System;
 
-using Valmebex.Logger.DeltaSeries.Exceptions;
 using Valmebex.Logger.DeltaSeries.Additions;
 
 namespace Valmebex.Logger.DeltaSeries.Fields
