@@ -9,6 +9,7 @@ namespace PrimeLog.Tests
         {
             public string Name { get; set; }
             public int Interval { get; set; }
+            public Site Upstream { get; set; }
         }
 
         [Fact]
@@ -33,6 +34,32 @@ namespace PrimeLog.Tests
             Assert.Equal(3, merged.Count);
             Assert.Equal("Weir 3", merged[0].Value);
             Assert.False(merged.Set(site));
+        }
+    
+
+        [Fact]
+        public void NestedPathsResolveToTheInnerProperty()
+        {
+            Site site = new Site { Name = "Outer", Upstream = new Site { Name = "Inner", Interval = 60 } };
+            PropertySetter setter = new PropertySetter("Upstream.Interval", 30);
+
+            PropertySetter before = setter.GetCurrentState(site);
+            Assert.Equal(60, before.Value);
+            Assert.True(setter.SetValue(site));
+            Assert.Equal(30, site.Upstream.Interval);
+            Assert.True(setter.CheckValue(site));
+            Assert.True(before.SetValue(site));
+            Assert.Equal(60, site.Upstream.Interval);
+
+            System.Reflection.PropertyInfo info;
+            Assert.True(PropertySetter.TryResolvePath("Upstream.Name", typeof(Site), out info));
+            Assert.Equal(typeof(string), info.PropertyType);
+
+            PropertySetter missing = new PropertySetter("Upstream.Missing", 1);
+            Assert.False(missing.SetValue(site));
+            Assert.False(missing.CheckValue(site));
+            Assert.Null(missing.GetCurrentState(site));
+            Assert.False(new PropertySetter("Upstream.Name", "x").SetValue(new Site()));
         }
     }
 }

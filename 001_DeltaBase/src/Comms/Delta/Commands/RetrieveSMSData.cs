@@ -50,6 +50,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             protected override bool OnParse(string strField)
             {
                 String fieldString = strField;
+                Value = "H".Equals(fieldString);
                 if ("H".Equals(fieldString))
                     return true;
                 else
@@ -74,8 +75,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 
         protected override bool OnParse(string strCommand, out CommandFormatErrorReport error)
         {
-            error = new ValidCommandReport();
-            return Parse(strCommand);
+            return base.OnParse(strCommand, out error);
         }
 
 

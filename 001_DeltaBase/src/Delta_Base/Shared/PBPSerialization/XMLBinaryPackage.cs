@@ -110,7 +110,7 @@ namespace Valmebex.Utilities
                 GetSerializer().Serialize(compressor, this);
             }
 
-            return false;
+            return true;
         }
 
         /// <summary>

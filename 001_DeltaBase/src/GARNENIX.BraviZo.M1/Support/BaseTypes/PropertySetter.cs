@@ -53,9 +53,10 @@ namespace Valmebex.CommonLib
         public PropertySetter GetCurrentState(object source)
         {
             PropertyInfo resultInfo;
-            if (TryResolvePath(Path, source.GetType(), out resultInfo))
+            object target;
+            if (TryResolvePath(Path, source, out resultInfo, out target))
             {
-                return GetCurrentState(Path, source, resultInfo);
+                return GetCurrentState(Path, target, resultInfo);
             }
             return null;
         }
@@ -114,10 +115,11 @@ namespace Valmebex.CommonLib
                     }
                 }
 
-                if (resultInfo != null && currentObject != null)
+                if (resultInfo == null || resultInfo.Name != pathToResolve)
                 {
-                    currentType = resultInfo.PropertyType;
+                    return null;
                 }
+                currentType = resultInfo.PropertyType;
             }
 
             pathTarget = currentObject;
