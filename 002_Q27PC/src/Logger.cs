@@ -491,7 +491,7 @@ namespace DalleRex.PrimeLogControl
 				}
 			}
 			if (CanLog(LoggChannel[intChannel + 1]) && LoggingSet(LoggChannel[intChannel + 1]) &&
-				LoggChannel[intChannel + 1].ChannelType == LoggerChannel.Cnt_Dig)
+				LoggChannel[intChannel + 1].ChannelType == enChanType.CHANTYPE_DIGITAL)
 			{
 				sensorCmd.DigB = LoggChannel[intChannel + 1].DigSensor.SensorConfig;
 				sensorCmd.M1b = Convert.ToInt16(LoggChannel[intChannel + 1].DigSensor.Application.m_usM1);
@@ -515,7 +515,7 @@ namespace DalleRex.PrimeLogControl
 		{
 			bool blnRetStat = false;
 
-			if (a_objChannel.DigSensor != null && a_objChannel.ChannelType == LoggerChannel.Cnt_Dig)
+			if (a_objChannel.DigSensor != null && a_objChannel.ChannelType == enChanType.CHANTYPE_DIGITAL)
 			{
 				if ((a_objChannel.DigSensor.ApplicationInt == CmdHostDigitalInfo.enDigApp.EVENT) ||
 					(a_objChannel.DigSensor.ApplicationInt == CmdHostDigitalInfo.enDigApp.RPM) ||
@@ -531,8 +531,8 @@ namespace DalleRex.PrimeLogControl
 				{
 					if (((a_objChannel.m_objLoggerData[function].MeasurementInterval != 0) ||
 						(a_objChannel.m_objLoggerData[function].PhantomMeasurementInterval != 0)) &&
-						((a_objChannel.m_objLoggerData[function].LoggingMode != enLogMode.LOGGING_DISABLED) ||
-						(a_objChannel.m_objLoggerData[function].PhantomLoggingMode != enLogMode.LOGGING_DISABLED) ||
+						((a_objChannel.m_objLoggerData[function].LoggingMode != enLogFuncMode.LOG_NOTHING) ||
+						(a_objChannel.m_objLoggerData[function].PhantomLoggingMode != enLogFuncMode.LOG_NOTHING) ||
 						(a_objChannel.Derived((enLogFuncType)function))))
 					{
 						blnRetStat = true;
@@ -559,7 +559,7 @@ namespace DalleRex.PrimeLogControl
 					LoggChannel[a_intChannel].DigSensor.Application).SensorNumber;
 			}
 			// does channel b
-			if (LoggChannel[a_intChannel + 1].ChannelType == LoggerChannel.Cnt_Dig)
+			if (LoggChannel[a_intChannel + 1].ChannelType == enChanType.CHANTYPE_DIGITAL)
 			{
 				if (LoggChannel[a_intChannel + 1].DigSensor.ApplicationInt ==
 					CmdHostDigitalInfo.enDigApp.FLOW_TOTAL)

@@ -66,7 +66,62 @@ namespace DalleRex.CommonData
         Velocity = 18,
         Rainfall = 19,
         Speed = 20,
-        DigitalInput = 21
+        DigitalInput = 21,
+        TOTAL_COMBINED = 22,
+        DATA_COMBINED = 23,
+        LFMIN_TOTAL = 24,
+        LFMIN_LEVEL = 25,
+        LFMIN_CURRENT = 26,
+        LFMIN_MAX = 27,
+        LFMIN_PEAK = 28,
+        LFMIN_DEPTH = 29
+    }
+
+    /// <summary>
+    /// What a reading of a logging function is: the function type of the channel, or a pressure.
+    /// </summary>
+    public enum ReadingsTypeEnum
+    {
+        Average = 0,
+        Minimum = 1,
+        Maximum = 2,
+        Total = 3,
+        Pressure = 4
+    }
+
+    /// <summary>
+    /// The type of a PrimeLog event record: the logger's type code (1-7) less one. The logger codes
+    /// 1 = system, 2 = threshold, 6 = change of state.
+    /// </summary>
+    public enum EventType
+    {
+        SYSTEM_EVNT = 0,
+        THRESHOLD_EVNT = 1,
+        CHANGE_OF_STATE_EVNT = 5
+    }
+
+    /// <summary>
+    /// The state of a system event.
+    /// </summary>
+    public enum SystemEventState
+    {
+        ProgrammedButtonPressSystemEvent = 0
+    }
+
+    /// <summary>
+    /// The state of a change-of-state event: the input's new level.
+    /// </summary>
+    public enum ChangeOfStateEventState
+    {
+    }
+
+    /// <summary>
+    /// The state of a threshold event: which threshold was crossed.
+    /// </summary>
+    public enum ThresholdEventState
+    {
+        LOW_CROSSED = 0,
+        HIGH_CROSSED = 1
     }
 
     /// <summary>

@@ -62,6 +62,10 @@ namespace DalleRex.CommonData
         /// </summary>
         public DataUnitsEnum Unit { get; private set; }
 
+        public DataUnitsType()
+        {
+        }
+
         public DataUnitsType(DataUnitsEnum unit)
         {
             Unit = unit;
@@ -76,12 +80,103 @@ namespace DalleRex.CommonData
         }
 
         /// <summary>
+        /// Gets the abbreviation of the unit.
+        /// </summary>
+        public string ShortDescription
+        {
+            get { return m_Units[Unit].ShortDescription; }
+        }
+
+        /// <summary>
         /// Gets the units that measure the same quantity, this one included.
         /// </summary>
         public DataUnitsType[] GetConvertableUnits()
         {
             Quantity quantity = m_Units[Unit].Quantity;
             return m_Units.Where(p => p.Value.Quantity == quantity).Select(p => new DataUnitsType(p.Key)).ToArray();
+        }
+
+        /// <summary>
+        /// Converts a value between two units of one quantity; between different quantities the value is kept.
+        /// </summary>
+        public static double ConvertUnits(double value, DataUnitsEnum from, DataUnitsEnum to)
+        {
+            UnitInfo source = m_Units[from];
+            UnitInfo target = m_Units[to];
+            if (source.Quantity != target.Quantity || value == LoggingFunction.NO_VALUE)
+            {
+                return value;
+            }
+            return value * source.Factor / target.Factor;
+        }
+
+        /// <summary>
+        /// Converts the first count values of data in place between two units.
+        /// </summary>
+        public static void ConvertPrimeLogDataUnits(ref double[] data, int count, DataUnitsType from, DataUnitsType to)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                data[i] = ConvertUnits(data[i], from.Unit, to.Unit);
+            }
+        }
+
+        /// <summary>
+        /// Gets the units in which a PrimeLog logger's calibrated values of a measurement type come.
+        /// </summary>
+        public static DataUnitsType GetPrimeLogBaseUnits(LoggingFunctionEnum measType)
+        {
+            switch (measType)
+            {
+                case LoggingFunctionEnum.Pressure:
+                case LoggingFunctionEnum.Height:
+                case LoggingFunctionEnum.LFMIN_LEVEL:
+                case LoggingFunctionEnum.LFMIN_MAX:
+                case LoggingFunctionEnum.LFMIN_PEAK:
+                    return new DataUnitsType(DataUnitsEnum.PRES_UNIT_METRES);
+                case LoggingFunctionEnum.Depth:
+                case LoggingFunctionEnum.LFMIN_DEPTH:
+                    return new DataUnitsType(DataUnitsEnum.LEVEL_METRES);
+                case LoggingFunctionEnum.Cumulative_Flow:
+                case LoggingFunctionEnum.TOTAL_COMBINED:
+                case LoggingFunctionEnum.LFMIN_TOTAL:
+                    return new DataUnitsType(DataUnitsEnum.litres);
+                case LoggingFunctionEnum.Temperature:
+                case LoggingFunctionEnum.AirTemperature:
+                    return new DataUnitsType(DataUnitsEnum.Celsius);
+                case LoggingFunctionEnum.Flow:
+                case LoggingFunctionEnum.DATA_COMBINED:
+                case LoggingFunctionEnum.LFMIN_CURRENT:
+                    return new DataUnitsType(DataUnitsEnum.FLOW_LPS);
+                default:
+                    return new DataUnitsType(new LoggingFunctionType(measType).GetDefaultUnits());
+            }
+        }
+
+        /// <summary>
+        /// Gets the units in which a measurement type is shown until the user picks others: its base units.
+        /// </summary>
+        public static DataUnitsType GetPrimeLogDefaultUnits(LoggingFunctionEnum measType)
+        {
+            return GetPrimeLogBaseUnits(measType);
+        }
+
+        /// <summary>
+        /// Gets the number a PrimeLog host block stores for this unit: its place among the units of the
+        /// measurement type's quantity.
+        /// </summary>
+        public int GetPrimeLogdataUnitIndex(LoggingFunctionEnum measType)
+        {
+            return Array.IndexOf(GetPrimeLogBaseUnits(measType).GetConvertableUnits(), this);
+        }
+
+        /// <summary>
+        /// Gets the unit a PrimeLog host block stores as a number; an unknown number gives the default units.
+        /// </summary>
+        public static DataUnitsType FindPrimeLogDataUnit(LoggingFunctionEnum measType, byte unitIndex)
+        {
+            DataUnitsType[] units = GetPrimeLogBaseUnits(measType).GetConvertableUnits();
+            return unitIndex < units.Length ? units[unitIndex] : GetPrimeLogDefaultUnits(measType);
         }
 
         public static explicit operator DataUnitsType(DataUnitsEnum unit)
@@ -123,6 +218,16 @@ namespace DalleRex.CommonData
             m_Function = function;
         }
 
+        public static explicit operator LoggingFunctionType(LoggingFunctionEnum function)
+        {
+            return new LoggingFunctionType(function);
+        }
+
+        public override string ToString()
+        {
+            return m_Function.ToString();
+        }
+
         /// <summary>
         /// Gets the units in which the function is logged by default.
         /// </summary>
@@ -155,6 +260,24 @@ namespace DalleRex.CommonData
                 default:
                     return DataUnitsEnum.DATAUNITS_PERCENTAGE;
             }
+        }
+    }
+
+    /// <summary>
+    /// What the readings of a logged data set are.
+    /// </summary>
+    public class ReadingsType
+    {
+        private readonly ReadingsTypeEnum m_Type;
+
+        public ReadingsType(ReadingsTypeEnum type)
+        {
+            m_Type = type;
+        }
+
+        public static explicit operator ReadingsType(ReadingsTypeEnum type)
+        {
+            return new ReadingsType(type);
         }
     }
 }

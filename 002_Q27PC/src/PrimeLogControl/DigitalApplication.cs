@@ -89,7 +89,7 @@ namespace DalleRex.PrimeLogControl
 				double dblValue = 0;
 				while ((uintStart <= uintDestIncrement) && (intCount < a_objAverage.Readings))
 				{
-					double dblSensorValue = a_objAverage.Data[intCount];
+					double dblSensorValue = (double)a_objAverage.Data[intCount];
 
 					if (dblSensorValue != LoggingFunction.NO_VALUE)
 						dblValue += dblSensorValue;

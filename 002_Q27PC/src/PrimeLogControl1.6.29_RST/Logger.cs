@@ -423,10 +423,10 @@ namespace DalleRex.PrimeLogControl
 			//
 			// First thing to do is set the progress bar maximum...
 			//
-			if (j != null)
+			if (ProgressBarUpdate != null)
 			{
-				j.Invoke(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, intCountEnd.ToString() ));
-				j.Invoke(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srReading")));	
+				ProgressBarUpdate.Invoke(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, intCountEnd.ToString() ));
+				ProgressBarUpdate.Invoke(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srReading")));	
 			}
 			//
 			// Loop to get the autozero 10 times
@@ -436,8 +436,8 @@ namespace DalleRex.PrimeLogControl
 				//
 				// Update the progress bar
 				//
-				if (j != null)
-					j.Invoke(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_PERFORMSTEP, intAutoZeroCount.ToString() ));
+				if (ProgressBarUpdate != null)
+					ProgressBarUpdate.Invoke(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_PERFORMSTEP, intAutoZeroCount.ToString() ));
 				//
 				// Read the value
 				//
@@ -548,7 +548,7 @@ namespace DalleRex.PrimeLogControl
 					for (int intEvent = 0; intEvent < System.Convert.ToInt32(enEventNum.NUM_EVENTS); intEvent++)
 					{
 						Event objEvent = objChannel.m_objLoggerData[intFunction].mEvent[intEvent];
-						if (objEvent.EventType != enEventTypeFunc.EVENT_NONE)
+						if (objEvent.EventType != enEventType.EVENT_NOTSET)
 						{
 							//
 							// Setting the trigger for the event or outputsd?
@@ -767,7 +767,7 @@ namespace DalleRex.PrimeLogControl
 			//
 			// Analogue channels abandoned for internal channels due to wiring
 			//
-			if (ch.ChannelType == enChannelType.CHANNEL_TYPE_DIGITAL)
+			if (ch.ChannelType == enChanType.CHANTYPE_DIGITAL)
 				return ch.ChannelAvailable;
 			//
 			// We wouldn't be here unless the channel didn't exist, so a good analogue

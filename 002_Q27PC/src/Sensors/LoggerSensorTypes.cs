@@ -100,8 +100,8 @@ namespace DalleRex.PrimeLogControl.Sensors
 		{
 			int intCnt = 0 ;
 			
-			if( a_objLoggerData.LoggingMode != enLogMode.LOGMODE_NONE ||
-				a_objLoggerData.PhantomLoggingMode != enLogMode.LOGMODE_NONE )
+			if( a_objLoggerData.LoggingMode != enLogFuncMode.LOG_NOTHING ||
+				a_objLoggerData.PhantomLoggingMode != enLogFuncMode.LOG_NOTHING )
 			{
 				enLogFuncType intLogType = a_objLoggerData.LoggingFunctionType ;
 				switch ( intLogType )

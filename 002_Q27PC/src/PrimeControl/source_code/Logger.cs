@@ -48,12 +48,12 @@ namespace DalleRex.PrimeLogControl
 			int numLogBoards = Channels > 3 ? 2 : 1;
 
 			// get the current
-			if(j != null)
+			if(ProgressBarUpdate != null)
 			{
 				int progressMax = 10 * numLogBoards;
-				j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srReadingValues")));
-				j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, progressMax.ToString()));
-				j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETVALUE, "0"));
+				ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srReadingValues")));
+				ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, progressMax.ToString()));
+				ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETVALUE, "0"));
 			}
 
 			for(int iLogBoardCntr = 0; iLogBoardCntr < numLogBoards; iLogBoardCntr++)
@@ -236,10 +236,10 @@ namespace DalleRex.PrimeLogControl
 				uint eventMemSize = uint.MaxValue;
 				int numLogBoards = Channels > 3 ? 2 : 1;
 
-				if(m_enCommsSetting == Valmebex.SerialComms.enCommsSettings.METHOD_BROADBAND && j != null)
+				if(m_enCommsSetting == Valmebex.SerialComms.enCommsSettings.METHOD_BROADBAND && ProgressBarUpdate != null)
 				{			
-					j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srConnect")));
-					j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETVALUE, "1"));
+					ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srConnect")));
+					ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETVALUE, "1"));
 				}
 
 				if(!Connect())
@@ -252,11 +252,11 @@ namespace DalleRex.PrimeLogControl
 					goto Cleanup;
 				}
 
-				if(j != null)
+				if(ProgressBarUpdate != null)
 				{
-					j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srProgramLogger")));
-					j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETVALUE, "0"));
-					j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, Convert.ToString(63 * numLogBoards)));
+					ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srProgramLogger")));
+					ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETVALUE, "0"));
+					ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, Convert.ToString(63 * numLogBoards)));
 				}
 
 				// Clear the logger memory and stop logging
@@ -313,7 +313,7 @@ namespace DalleRex.PrimeLogControl
                     {
                         foreach(LoggerData data in logChannel.m_objLoggerData)
                         {
-                            if (data.LoggingMode != enLoggerMode.LMODE_DISABLED)
+                            if (data.LoggingMode != enLogFuncMode.LOG_NOTHING)
                             {
                                 reserveEvent = eventMemory * 0.05;
                                 eventLogging = true;
@@ -399,8 +399,8 @@ namespace DalleRex.PrimeLogControl
                         {	
                             if (((logChannel.m_objLoggerData[Convert.ToInt32(enLogFuncType.FUNC_AVERAGE)].MeasurementInterval > 0) 
                                 ||(logChannel.m_objLoggerData[Convert.ToInt32(enLogFuncType.FUNC_TOTAL)].MeasurementInterval > 0)) 
-                                && ((logChannel.m_objLoggerData[Convert.ToInt32(enLogFuncType.FUNC_AVERAGE)].LoggingMode != enLoggerMode.LMODE_DISABLED) 
-                                || (logChannel.m_objLoggerData[Convert.ToInt32(enLogFuncType.FUNC_TOTAL)].LoggingMode != enLoggerMode.LMODE_DISABLED)))
+                                && ((logChannel.m_objLoggerData[Convert.ToInt32(enLogFuncType.FUNC_AVERAGE)].LoggingMode != enLogFuncMode.LOG_NOTHING) 
+                                || (logChannel.m_objLoggerData[Convert.ToInt32(enLogFuncType.FUNC_TOTAL)].LoggingMode != enLogFuncMode.LOG_NOTHING)))
                             {
                                 if((retval = AutoZero((loggCntr*3)+2)) == enComms.COMMS_NO_ERR )
                                 {
@@ -550,9 +550,9 @@ namespace DalleRex.PrimeLogControl
 				retval = false;
 			}
 
-			if(j != null)
+			if(ProgressBarUpdate != null)
 			{
-				j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_PERFORMSTEP, "0"));
+				ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_PERFORMSTEP, "0"));
 			}
 			return retval;
 		}

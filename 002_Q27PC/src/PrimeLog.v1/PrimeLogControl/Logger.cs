@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 
-using Valmebex.NSComms;
 using Valmebex.SerialComms;
 
 using DalleRex.PrimeLogComms;
@@ -468,8 +467,8 @@ namespace DalleRex.PrimeLogControl
 					long lngJulian = objJC.LoggerTimeToJulian(a_objData.Start);
 					DateTime objDate = objJC.JulianToDateTime(lngJulian);
 					objLoggingFunction.AddLoggedDataBlock(objDate, readings, (DataUnitsEnum)objLoggingFunction.DataUnits);
-					if (k != null)
-						k(this, objLoggingFunction);
+					if (DataRead != null)
+						DataRead(this, objLoggingFunction);
 				}
 			}
 		}

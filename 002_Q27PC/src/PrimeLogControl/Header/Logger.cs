@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using SerialComms;
-using ModemComms;
 using DalleRex.PrimeLogControl.Sensors;
 using DalleRex.PrimeLogControl;
 
@@ -163,40 +161,40 @@ namespace DalleRex.PrimeLogControl
             switch (sensor.ApplicationInt)
             {
                 case enAnaApp.APP_RECTWEIR:
-                    FloatToByteArray(ref a_bytSource, ((CommonData.RectangularWeir)sensor.Application).Width, m_intWidth);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.RectangularWeir)sensor.Application).CrestHeight, m_intCrestHeight);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.RectangularWeir)sensor.Application).MinHead, m_intMinHead);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.RectangularWeir)sensor.Application).MaxHead, m_intMaxHead);
+                    FloatToByteArray(ref a_bytSource, ((RectangularWeir)sensor.Application).Width, m_intWidth);
+                    FloatToByteArray(ref a_bytSource, ((RectangularWeir)sensor.Application).CrestHeight, m_intCrestHeight);
+                    FloatToByteArray(ref a_bytSource, ((RectangularWeir)sensor.Application).MinHead, m_intMinHead);
+                    FloatToByteArray(ref a_bytSource, ((RectangularWeir)sensor.Application).MaxHead, m_intMaxHead);
                     break;
                 case enAnaApp.APP_CONSTRECTWEIR:
-                    FloatToByteArray(ref a_bytSource, ((CommonData.ConstrictedRectangularWeir)sensor.Application).ChannelWidth, m_intChannelWidth);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.ConstrictedRectangularWeir)sensor.Application).NotchWidth, m_intNotchWidth);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.ConstrictedRectangularWeir)sensor.Application).CrestHeight, m_intCrestHeight2);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.ConstrictedRectangularWeir)sensor.Application).MinHead, m_intMinHead2);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.ConstrictedRectangularWeir)sensor.Application).MaxHead, m_intMaxHead2);
+                    FloatToByteArray(ref a_bytSource, ((ConstrictedRectangularWeir)sensor.Application).ChannelWidth, m_intChannelWidth);
+                    FloatToByteArray(ref a_bytSource, ((ConstrictedRectangularWeir)sensor.Application).NotchWidth, m_intNotchWidth);
+                    FloatToByteArray(ref a_bytSource, ((ConstrictedRectangularWeir)sensor.Application).CrestHeight, m_intCrestHeight2);
+                    FloatToByteArray(ref a_bytSource, ((ConstrictedRectangularWeir)sensor.Application).MinHead, m_intMinHead2);
+                    FloatToByteArray(ref a_bytSource, ((ConstrictedRectangularWeir)sensor.Application).MaxHead, m_intMaxHead2);
                     break;
                 case enAnaApp.APP_VNOTCHWEIR:
-                    FloatToByteArray(ref a_bytSource, ((CommonData.VNotchWeir)sensor.Application).ChannelWidth, m_intChannelWidth2);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.VNotchWeir)sensor.Application).NotchAngle, m_intNotchAngle);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.VNotchWeir)sensor.Application).CrestHeight, m_intCrestHeight3);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.VNotchWeir)sensor.Application).MinHead, m_intMinHead3);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.VNotchWeir)sensor.Application).MaxHead, m_intMaxHead3);
+                    FloatToByteArray(ref a_bytSource, ((VNotchWeir)sensor.Application).ChannelWidth, m_intChannelWidth2);
+                    FloatToByteArray(ref a_bytSource, ((VNotchWeir)sensor.Application).NotchAngle, m_intNotchAngle);
+                    FloatToByteArray(ref a_bytSource, ((VNotchWeir)sensor.Application).CrestHeight, m_intCrestHeight3);
+                    FloatToByteArray(ref a_bytSource, ((VNotchWeir)sensor.Application).MinHead, m_intMinHead3);
+                    FloatToByteArray(ref a_bytSource, ((VNotchWeir)sensor.Application).MaxHead, m_intMaxHead3);
                     break;
                 case enAnaApp.APP_VENTURI:
-                    FloatToByteArray(ref a_bytSource, ((CommonData.VenturiChannel)sensor.Application).ChannelWidth, m_intChannelWidth3);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.VenturiChannel)sensor.Application).CoeffInVel, m_intCoeffInVel);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.VenturiChannel)sensor.Application).CoeffWallFric, m_intCoeffWallFric);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.VenturiChannel)sensor.Application).MinHead, m_intMinHead4);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.VenturiChannel)sensor.Application).MaxHead, m_intMaxHead4);
+                    FloatToByteArray(ref a_bytSource, ((VenturiChannel)sensor.Application).ChannelWidth, m_intChannelWidth3);
+                    FloatToByteArray(ref a_bytSource, ((VenturiChannel)sensor.Application).CoeffInVel, m_intCoeffInVel);
+                    FloatToByteArray(ref a_bytSource, ((VenturiChannel)sensor.Application).CoeffWallFric, m_intCoeffWallFric);
+                    FloatToByteArray(ref a_bytSource, ((VenturiChannel)sensor.Application).MinHead, m_intMinHead4);
+                    FloatToByteArray(ref a_bytSource, ((VenturiChannel)sensor.Application).MaxHead, m_intMaxHead4);
                     break;
                 case enAnaApp.APP_POLYNOMIAL:
-                    FloatToByteArray(ref a_bytSource, ((CommonData.PolynomialFormula)sensor.Application).A, m_intA);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.PolynomialFormula)sensor.Application).B, m_intB);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.PolynomialFormula)sensor.Application).C, m_intC);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.PolynomialFormula)sensor.Application).D, m_intD);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.PolynomialFormula)sensor.Application).N, m_intN);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.PolynomialFormula)sensor.Application).MinHead, m_intMinHead5);
-                    FloatToByteArray(ref a_bytSource, ((CommonData.PolynomialFormula)sensor.Application).MaxHead, m_intMaxHead5);
+                    FloatToByteArray(ref a_bytSource, ((PolynomialFormula)sensor.Application).A, m_intA);
+                    FloatToByteArray(ref a_bytSource, ((PolynomialFormula)sensor.Application).B, m_intB);
+                    FloatToByteArray(ref a_bytSource, ((PolynomialFormula)sensor.Application).C, m_intC);
+                    FloatToByteArray(ref a_bytSource, ((PolynomialFormula)sensor.Application).D, m_intD);
+                    FloatToByteArray(ref a_bytSource, ((PolynomialFormula)sensor.Application).N, m_intN);
+                    FloatToByteArray(ref a_bytSource, ((PolynomialFormula)sensor.Application).MinHead, m_intMinHead5);
+                    FloatToByteArray(ref a_bytSource, ((PolynomialFormula)sensor.Application).MaxHead, m_intMaxHead5);
                     break;
                 case enAnaApp.APP_PRESSURE:
                     break;

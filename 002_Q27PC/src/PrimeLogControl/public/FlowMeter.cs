@@ -251,8 +251,8 @@ namespace DalleRex.PrimeLogControl
 		{
 			int	iNumLoggingFuncs = 0;
 
-			if (a_objLoggerData.LoggingMode == enLogging.LOG_YES ||
-				a_objLoggerData.PhantomLoggingMode == enLogging.LOG_YES)
+			if (a_objLoggerData.LoggingMode != enLogFuncMode.LOG_NOTHING ||
+				a_objLoggerData.PhantomLoggingMode != enLogFuncMode.LOG_NOTHING)
 			{
               switch (a_objLoggerData.LoggingFunctionType)
                 {

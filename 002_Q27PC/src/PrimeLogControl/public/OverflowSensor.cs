@@ -254,7 +254,7 @@ namespace DalleRex.PrimeLogControl
 			{
 				double calcValue = 0.0;
 		
-				int iEvents = a_objEventLog.NumEntries(enLogFuncType.FUNC_STATE, iCVR,
+				int iEvents = a_objEventLog.NumEntries((int)enLogFuncType.FUNC_STATE, iCVR,
 					ulLocalStartTime, ulLocalEndTime);
 
 				a_objDest.AppendData(LoggingFunction.NO_VALUE,  (uint)ulLocalStartTime);
@@ -282,9 +282,9 @@ namespace DalleRex.PrimeLogControl
 					while ( ulTempEnd <= ulLocalEndTime)
 					{
 						double dblNewValue = 0.0;
-						iEvents = a_objEventLog.NumEntries(enLogFuncType.FUNC_STATE, iCVR, ulLocalStartTime, ulTempEnd);
+						iEvents = a_objEventLog.NumEntries((int)enLogFuncType.FUNC_STATE, iCVR, ulLocalStartTime, ulTempEnd);
 						EventLogEntry[] a_objEvents = new EventLogEntry[iEvents];
-						a_objEventLog.FindEntries(enLogFuncType.FUNC_STATE, iCVR, ulLocalStartTime, ulTempEnd, ref a_objEvents);
+						a_objEventLog.FindEntries((int)enLogFuncType.FUNC_STATE, iCVR, ulLocalStartTime, ulTempEnd, ref a_objEvents);
 
 						for (int i = 0; i < iEvents; i++)
 						{

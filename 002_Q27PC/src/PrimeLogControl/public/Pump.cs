@@ -242,7 +242,7 @@ namespace DalleRex.PrimeLogControl
 			if (a_objDest.LoggingFunctionType == enLogFuncType.FUNC_TOTAL)
 			{
                 // Number of entries in the search period
-				int iEvents = a_objEventLog.NumEntries(enLogFuncType.FUNC_STATE, iCVR,
+				int iEvents = a_objEventLog.NumEntries((int)enLogFuncType.FUNC_STATE, iCVR,
 						 ulLocalStartTime, ulLocalEndTime);
 
 				/* PATCH for consecutive x 2 off messages in the PLTABLE (ie no on in between) */
@@ -284,11 +284,11 @@ namespace DalleRex.PrimeLogControl
 					// Calculate the On Time during this period
 					double flowTotal = 0.0;
 
-					iEvents = a_objEventLog.NumEntries(enLogFuncType.FUNC_STATE, iCVR,
+					iEvents = a_objEventLog.NumEntries((int)enLogFuncType.FUNC_STATE, iCVR,
 						ulLocalStartTime, ulLocalEndInt);						
 
 					EventLogEntry[] a_objEvents = new EventLogEntry[iEvents];
-					a_objEventLog.FindEntries(enLogFuncType.FUNC_STATE, iCVR,
+					a_objEventLog.FindEntries((int)enLogFuncType.FUNC_STATE, iCVR,
 						ulLocalStartTime, ulLocalEndInt, ref a_objEvents);								
 
 					for (n = 0; n < iEvents; n++)

@@ -217,7 +217,7 @@ namespace DalleRex.PrimeLogControl
 					there are none then we can ignore.  This prevents us checking time value even
 					if there are no events. */
 				int	iEvents = 0;
-				if (a_objEventLog.NumEntries(enLogFuncType.FUNC_STATE, iCVR, ulLocalStartTime, ulLocalEndTime) < 2)
+				if (a_objEventLog.NumEntries((int)enLogFuncType.FUNC_STATE, iCVR, ulLocalStartTime, ulLocalEndTime) < 2)
 				{
 					dblCalcValue = 0;
 					while (ulTempEnd <= ulLocalEndTime)
@@ -246,11 +246,11 @@ namespace DalleRex.PrimeLogControl
 
 				while (ulTempEnd <= ulLocalEndTime)
 				{
-					iEvents = a_objEventLog.NumEntries(enLogFuncType.FUNC_STATE,
+					iEvents = a_objEventLog.NumEntries((int)enLogFuncType.FUNC_STATE,
 						iCVR, ulLocalStartTime, ulTempEnd);
 
 					EventLogEntry[] a_objEvents = new EventLogEntry[iEvents];
-					a_objEventLog.FindEntries(enLogFuncType.FUNC_STATE, iCVR, ulLocalStartTime,
+					a_objEventLog.FindEntries((int)enLogFuncType.FUNC_STATE, iCVR, ulLocalStartTime,
 						ulTempEnd, ref a_objEvents);
 
 					dblCalcValue = 0;

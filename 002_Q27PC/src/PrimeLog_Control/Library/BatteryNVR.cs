@@ -1,4 +1,3 @@
-using DalleRex.CommonLib.Logging;
 using DalleRex.PrimeLogComms;
 
 namespace DalleRex.PrimeLogControl

@@ -4,10 +4,7 @@ using System.Resources;
 using System.Reflection;
 using DalleRex.CommonData;
 using DalleRex.CommonLib;
-using DalleRex.CommonLib.Logging;
 using DalleRex.PrimeLogComms;
-using DalleRex.SerialComms;
-using DalleRex.ModemComms;
 
 namespace DalleRex.PrimeLogControl
 {

@@ -1,5 +1,4 @@
 using System;
-using DalleRex.CommonLib.Maths;
 using DalleRex.CommonData;
 
 namespace DalleRex.PrimeLogControl

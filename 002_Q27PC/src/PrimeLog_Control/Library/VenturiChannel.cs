@@ -1,6 +1,4 @@
 using System;
-using DalleRex.CommonLib.Logging;
-using DalleRex.CommonLib.Maths;
 using DalleRex.CommonData;
 using DalleRex.CommonLib;
 

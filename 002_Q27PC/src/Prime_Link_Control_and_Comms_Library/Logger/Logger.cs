@@ -30,18 +30,18 @@ namespace DalleRex.PrimeLogControl
 
             try
             {
-                if (this.j != null)
+                if (this.ProgressBarUpdate != null)
                 {
                     if (m_enCommsSetting == enCommsSettings.MODEM)
                     {
-                        this.j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srConnect")));
+                        this.ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srConnect")));
                     }
                     else
                     {
-                        this.j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srReadingConfig")));
+                        this.ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srReadingConfig")));
                     }
 
-                    this.j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETVALUE, "1"));
+                    this.ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETVALUE, "1"));
                 }
 
                 // Establish Connection (only returns false for a modem connection)
@@ -59,9 +59,9 @@ namespace DalleRex.PrimeLogControl
                 }
 
                 //Updates Modem user interface for connection status
-                if ((m_enCommsSetting == enCommsSettings.MODEM) && (this.i != null))
+                if ((m_enCommsSetting == enCommsSettings.MODEM) && (this.Connected != null))
                 {
-                    this.i(this, new ModemStatusEventArgs(this.SiteName, this.ThisPhoneNumber));
+                    this.Connected(this, new ModemStatusEventArgs(this.SiteName, this.ThisPhoneNumber));
                 }
 
                 // Read logging parameters
@@ -74,13 +74,13 @@ namespace DalleRex.PrimeLogControl
                 const int CHANNEL_0_ELEMENTS = 37;
                 int nMaxProgress = CHANNEL_0_ELEMENTS * nChannelDivideBy;
 
-                if (this.j != null)
+                if (this.ProgressBarUpdate != null)
                 {
                     if (m_enCommsSetting == enCommsSettings.MODEM)
                     {
-                        this.j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srReadingConfig")));
+                        this.ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srReadingConfig")));
                     }
-                    this.j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, nMaxProgress.ToString()));
+                    this.ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, nMaxProgress.ToString()));
                 }
 
                 // Read Site Info
@@ -431,14 +431,14 @@ namespace DalleRex.PrimeLogControl
                 }
                 int nTotalEventsToRead = EventsToRead - (int)eventStatusCmd.OldestEvent;
 
-                if (this.j != null)
+                if (this.ProgressBarUpdate != null)
                 {
                     const int nLCDWaitCount = 20;
                     #region Increase wait count, so that the indefinite progress bar has enough time to spin on the LCD
                     int steps = (int)(nLCDWaitCount + nTotalEventsToRead);
                     #endregion
-                    this.j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srReadingEventLog")));
-                    this.j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, steps.ToString()));
+                    this.ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, resourceManager.GetString("srReadingEventLog")));
+                    this.ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, steps.ToString()));
                 }
                 if (eventStatusCmd.EventCount > (ulong)0)
                 {
@@ -595,12 +595,12 @@ namespace DalleRex.PrimeLogControl
                                 }
                                 string channelName = PLUtility.Instance.IndexToApplicationName(enChannelType, nSourceAppIndex);
 
-                                if (this.j != null)
+                                if (this.ProgressBarUpdate != null)
                                 {
-                                    this.j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, channelName));
-                                    this.j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETVALUE, "0"));
+                                    this.ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETTEXT, channelName));
+                                    this.ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETVALUE, "0"));
                                     channelName = Convert.ToString(cmd.ValuesToRead / nValuesPerBlock);
-                                    this.j(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, channelName));
+                                    this.ProgressBarUpdate(this, new ProgressBarUpdateEventArgs(enProgressType.PROGRESS_SETMAX, channelName));
                                 }
 
                                 while (enRetval == RxTx.LoggerResponse.LGR_OK && cmd.ValuesToRead > 0)

@@ -504,7 +504,6 @@ namespace DalleRex.PrimeLogControl
 		#endregion
 
 		#region Idle
-		public delegate void IdleEventHandler(object sender);
 		public event IdleEventHandler Idle;
 
 		private void tapi_Idle(object sender, int deviceID)
@@ -518,7 +517,6 @@ namespace DalleRex.PrimeLogControl
 
 		#region Connect
 
-		public delegate void ConnectEventHandler(object sender, ModemStatusEventArgs e);
 		public event ConnectEventHandler Connected;
 
 		private void tapi_Connected(object sender, int deviceID)
@@ -530,7 +528,6 @@ namespace DalleRex.PrimeLogControl
 		}
 		#endregion
 		#region Disconnect
-		public delegate void DisconnectEventHandler(object sender);
 		public DisconnectEventHandler Disconnected;
 		
 		private void tapi_Disconnected(object sender, int deviceID)
@@ -542,7 +539,6 @@ namespace DalleRex.PrimeLogControl
 		}
 		#endregion
 		#region Dial
-		public delegate void DiallingEventHandler(object sender, ModemStatusEventArgs e);
 		public DiallingEventHandler Dialling;
 
 		private void tapi_Dialling(object sender, int deviceID)
@@ -555,17 +551,14 @@ namespace DalleRex.PrimeLogControl
 		#endregion
 
 		#region SendReceive
-		public delegate void SendReceiveEventHandler(object sender, ModemStatusEventArgs e);
 		public event SendReceiveEventHandler SendReceive;
 		#endregion
 
 		#region Progress Bar Update
-		public delegate void ProgressBarUpdateEventHandler(object sender, ProgressBarUpdateEventArgs e);
 		public event ProgressBarUpdateEventHandler ProgressBarUpdate;
 		#endregion
 
 		#region All Functions Read
-		public delegate void LoggingFunctionReadHandler(object sender, LoggingFunctionReadEventArgs e);
 		public event LoggingFunctionReadHandler DataRead;
 		#endregion
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Resources;
-using DalleRex.PrimeLogControl.Exceptions;
 
 namespace DalleRex.PrimeLogControl
 {
@@ -16,7 +15,8 @@ namespace DalleRex.PrimeLogControl
 			AG_PRESTRANS,
 			AG_VOLTCURR,
 			AG_CHLORINE,
-			NUM_AGS
+			NUM_AGS,
+			PressureGroup = AG_PRESTRANS
 		};
 
         private ArrayList[] m_arlAppGroup;

@@ -1,4 +1,3 @@
-using DalleRex.PrimeLogControl.Exceptions;
 
 namespace DalleRex.PrimeLogControl
 {

@@ -1,4 +1,3 @@
-using DalleRex.PrimeLogControl.Exceptions;
 using DalleRex.CommonData;
 
 namespace DalleRex.PrimeLogControl

@@ -1,5 +1,4 @@
 using System;
-using DalleRex.PrimeLogControl.Exceptions;
 
 namespace DalleRex.PrimeLogControl
 {

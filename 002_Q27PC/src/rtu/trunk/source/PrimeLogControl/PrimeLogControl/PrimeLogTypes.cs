@@ -164,7 +164,14 @@ namespace DalleRex.PrimeLogControl
     {
         SENS_TRANSDUCER = 1,
         SENS_VOLTAGE,
-        SENS_CURRENT
+        SENS_CURRENT,
+        SENS_TTA_VOLT_2V = 20,
+        SENS_TTA_VOLT_5V,
+        SENS_TTA_VOLT_10V,
+        SENS_TTA_CURR_10MA,
+        SENS_TTA_CURR_20MA,
+        SENS_PRIMECENCE_1PT_CLC,
+        SENS_PRIMECENCE_2PT_CLC
     }
 
     public enum enChanType
@@ -207,7 +214,8 @@ namespace DalleRex.PrimeLogControl
         LOG_NOTHING = 0,
         LOG_STARTSTOP,
         LOG_STOPWHENFULL,
-        LOG_CYCLIC
+        LOG_CYCLIC,
+        LOG_FIXEDINTERVAL = LOG_NOTHING
     }
 
     public enum enLogFuncType
@@ -218,7 +226,9 @@ namespace DalleRex.PrimeLogControl
         FUNC_TOTAL,
         FUNC_CURRENT,
         FUNC_STATE,
-        FUNC_NOTSET
+        FUNC_NOTSET,
+        LOGFUNCTYPE_INSTANT = FUNC_AVERAGE,
+        LOGFUNCTYPE_WAVEFORM = FUNC_TOTAL
     }
 
     public enum enEventType
@@ -248,13 +258,16 @@ namespace DalleRex.PrimeLogControl
         PrimeLog_4,
         PrimeLog_4MCM,
         PrimeLog_4I,
-        MaxLoggerTypes
+        MaxLoggerTypes,
+        PrimeLog = PrimeLog_1P,
+        PrimeLog_1 = PrimeLog_1P
     }
 
     public enum enSync
     {
         Sync_Never,
         Sync_Always,
-        Sync_MoreThan
+        Sync_MoreThan,
+        SYNCHRONISE_CLOCKS = Sync_Always
     }
 }
