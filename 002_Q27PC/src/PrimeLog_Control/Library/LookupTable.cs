@@ -196,8 +196,8 @@ namespace DalleRex.PrimeLogControl
 			//convert the incoming value to the same units as h as the look up table.
 			a_dblValue = DataUnitsType.ConvertUnits(a_dblValue, DataUnitsEnum.LEVEL_METRES, (DataUnitsEnum)m_intHeightUnits);
 
-			int intIndex = m_intEntries - 1; // start at the end of the table.
-			for (; intIndex > 0; intIndex--) // search down the table
+			int intIndex = m_intEntries - 2; // start at the end of the table.
+			for (; intIndex >= 0; intIndex--) // search down the table
 			{
 				dblInGradient = a_dblValue - m_pfltHeight[intIndex]; //find our hight in the table
 
@@ -207,9 +207,9 @@ namespace DalleRex.PrimeLogControl
 				}
 			}
   
-			if (intIndex == 0)
+			if (intIndex < 0)
 			{
-				return m_pfltHeight[intIndex];
+				return LoggingFunction.NO_VALUE;
 			}
 
 			dblInGradient = dblInGradient / (m_pfltHeight[intIndex+1] - m_pfltHeight[intIndex]); //line gradient
