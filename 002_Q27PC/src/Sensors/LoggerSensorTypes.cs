@@ -215,11 +215,11 @@ namespace DalleRex.PrimeLogControl.Sensors
 		public override double CalPressureValue( uint a_intValue, 
 			bool a_bolUseOffset, bool a_bolUseGrndLevel )
 		{
-			if( ( a_intValue & 0xFFFF ) == 0x828a)
+			if( ( a_intValue & 0xFFFF ) == 0x8282)
 			{
 				return Logger.FLOAT_NO_VALUE ;
 			}
-			if( ( a_intValue & 0xFFFF ) == 0x817f)
+			if( ( a_intValue & 0xFFFF ) == 0x8181)
 			{
 				return Logger.FLOAT_UNDER_RANGE ;
 			}

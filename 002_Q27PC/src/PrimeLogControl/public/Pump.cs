@@ -308,7 +308,7 @@ namespace DalleRex.PrimeLogControl
 						ulLocalLastTime = (ulong)m_objJc.DateTimeToJulSecs(a_objEvents[n].m_dtDateTime);
 
 						/* If the last on event is before the previous search period end */
-						if (ulLocalLastTime < ulLocalEndInt)
+						if (ulLocalLastTime < ulLocalEndInt - ulLocalTotInt)
 							ulLocalLastTime = ulLocalEndInt - ulLocalTotInt;
 
 					}
