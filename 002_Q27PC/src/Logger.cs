@@ -67,9 +67,9 @@ namespace DalleRex.PrimeLogControl
             //
             // read the counts
             Thread.Sleep(1000);
-            cmdNVR.Address = 412;
-            cmdNVR.Length = 12;
-            if (communication.Read(cmdNVR) != RxTx.LoggerResponse.ACK)
+            batt_NVR.Address = 412;
+            batt_NVR.Length = 12;
+            if (communication.Read(batt_NVR) != RxTx.LoggerResponse.ACK)
                 return enComms.COMMS_RDNVR_ERR;
             if (!UpdateCommsProgress())
                 return enComms.COMMS_ABORTED;

@@ -76,7 +76,10 @@ namespace DalleRex.PrimeLogComms
 
 		internal override void Receive(byte[] a_bytPayload)
 		{
-			Array.Copy(a_bytPayload, 1, m_bytData, 0, Math.Min(a_bytPayload.Length - 1, BLOCK_LENGTH));
+			if (a_bytPayload.Length > 1)
+			{
+				Array.Copy(a_bytPayload, 1, m_bytData, 0, Math.Min(a_bytPayload.Length - 1, BLOCK_LENGTH));
+			}
 		}
 	}
 

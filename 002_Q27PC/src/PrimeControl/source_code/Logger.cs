@@ -299,7 +299,7 @@ namespace DalleRex.PrimeLogControl
 						goto Cleanup;
 
 					// set sensor config
-					if((retval = SetSensorConfig(loggCntr, m_byteHWVersion)) != enComms.COMMS_NO_ERR)
+					if((retval = SetSensorConfig(loggCntr * 3, m_byteHWVersion)) != enComms.COMMS_NO_ERR)
 						goto Cleanup;
 
 					// set memoray size

@@ -529,7 +529,7 @@ namespace DalleRex.PrimeLogControl
                     {
                         if (loggChan.Derived((enLogFuncType)i))
                         {
-                            loggChan.DeriveValues(EventLog, loggChan.m_objLoggerData[i], loggChan.m_objLoggerData[i]);
+                            loggChan.DeriveValues(EventLog, loggChan.m_objLoggerData[0], loggChan.m_objLoggerData[i]);
                         }
                         else
                         {

@@ -1,0 +1,160 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using DalleRex.CommonData;
+using DalleRex.PrimeLogComms;
+using DalleRex.PrimeLogControl;
+using PrimeLogStandIn;
+using Valmebex.SerialComms;
+using Xunit;
+
+namespace PrimeLog.Tests
+{
+    /// <summary>
+    /// Answers the dialogs the code shows while it runs, as a user would, with one button.
+    /// </summary>
+    internal sealed class DialogAnswerer : IDisposable
+    {
+        private readonly Timer m_Timer = new Timer { Interval = 100 };
+        public readonly List<string> Texts = new List<string>();
+
+        public DialogAnswerer(DialogResult answer)
+        {
+            m_Timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(p => p.Modal).ToArray())
+                {
+                    Texts.Add(string.Join(" ", form.Controls.Cast<Control>().Select(p => p.Text)));
+                    form.DialogResult = answer;
+                }
+            };
+            m_Timer.Start();
+        }
+
+        public void Dispose()
+        {
+            m_Timer.Dispose();
+        }
+    }
+
+    public class DeviceJobTests
+    {
+        private static readonly JulianConversion Julian = new JulianConversion();
+
+        private static PrimeLogLogger Device(string port, uint options = 0x0003)
+        {
+            PrimeLogLogger device = new PrimeLogLogger { Options = options, SerialNumber = 51500 };
+            device.SetNvr(426, 400);
+            SerialPort.Register(port, device);
+            return device;
+        }
+
+        private static Logger Configured(string port)
+        {
+            Logger logger = new Logger(new SerialPortSettings { PortName = port }) { Version = 2, SiteName = "Reservoir", Notes = "Outlet", TestName = "Leak test", DMA = "D12" };
+            logger.PhoneNumbersToDial[1] = "01234 567890";
+            Channel analogue = logger.LoggChannel[(int)enChanNum.CHANNEL_ANA1];
+            analogue.AnaSensor.SetSensor((int)enAnaSens.PRES_10BAR);
+            analogue.m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].MeasurementInterval = 16;
+            analogue.m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].LoggingMode = enLogFuncMode.LOG_STOPWHENFULL;
+            Event high = analogue.m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].mEvent[0];
+            high.EventType = enEventType.EVENT_GTTHRES;
+            high.cvr = 12;
+            high.HighThreshold = 60f;
+            high.DeadBand = 2f;
+            high.Output = -1;
+            Channel flow = logger.LoggChannel[(int)enChanNum.CHANNEL_DIG2A];
+            ((FlowMeter)flow.DigSensor.Application).FCAL = 5f;
+            flow.m_objLoggerData[(int)enLogFuncType.FUNC_TOTAL].MeasurementInterval = 19;
+            flow.m_objLoggerData[(int)enLogFuncType.FUNC_TOTAL].LoggingMode = enLogFuncMode.LOG_CYCLIC;
+            logger.m_enUpdateClock = enSync.Sync_Always;
+            return logger;
+        }
+
+        [Fact]
+        public void ReadConfigReadsWhatTheLoggerHolds()
+        {
+            PrimeLogLogger device = Device("COM21", 0x0002);
+            device.AnalogueChannels = 1;
+            device.DigitalChannels = 2;
+            device.HostBlocks[0] = new CmdHostSiteInfo { SiteName = "Pump station", PhoneNumber = "07700 900123", Version = 2 }.Data;
+            device.HostBlocks[1] = new CmdHostNotes { Notes = "Inlet main" }.Data;
+            device.HostBlocks[3] = new CmdHostSurveyLocation { DMA = "A7", GridRefEast = "412345", GridRefNorth = "298765" }.Data;
+            Logger source = new Logger();
+            source.LoggChannel[2].AnaSensor.SetSensor((int)enAnaSens.DEPTH_1BAR);
+            source.LoggChannel[2].SetApplication((int)enAnaApp.APP_DEPTH);
+            source.LoggChannel[0].SetApplication((int)CmdHostDigitalInfo.enDigApp.APP_RAINGAUGE);
+            device.HostBlocks[6] = source.PackData(CmdHostInfo.enHostBlock.Analogue1, new byte[64]);
+            device.HostBlocks[4] = source.PackData(CmdHostInfo.enHostBlock.Digital1, new byte[64]);
+            device.PhoneNumbers[2] = new CmdPhoneNum(Encoding.ASCII.GetBytes("0800 123")).PhoneNumber;
+            DataLogging average = new DataLogging { CVR = 12, MeasureInt = 18, LogParam = 0x23 };
+            device.Boards[0].LoggingFunctions[12] = new StandInLoggingFunction { Config = average.Data };
+            device.Boards[0].EventTriggers[16] = new CmdEventTrigger { CVR = 16, EventTrigger = 0x11 }.Data;
+
+            Logger logger = new Logger(new SerialPortSettings { PortName = "COM21" });
+            Assert.Equal(enComms.COMMS_NO_ERR, logger.ReadConfig(true, true));
+
+            Assert.Equal("Pump station", logger.SiteName);
+            Assert.Equal("07700 900123", logger.ThisPhoneNumber);
+            Assert.Equal("Inlet main", logger.Notes);
+            Assert.Equal("298765", logger.GridRefNorth);
+            Assert.Equal(51500u, logger.SerialNumber);
+            Assert.Equal(enLoggerType.PrimeLog_2, logger.LoggerType);
+            Assert.Equal(3, logger.Channels);
+            Assert.Equal((int)enAnaSens.DEPTH_1BAR, logger.LoggChannel[2].AnaSensor.SensorIndex);
+            Assert.Equal(enAnaApp.APP_DEPTH, logger.LoggChannel[2].AnaSensor.ApplicationInt);
+            Assert.IsType<RainGauge>(logger.LoggChannel[0].DigSensor.Application);
+            Assert.Equal(18, logger.LoggChannel[2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].MeasurementInterval);
+            Assert.Equal(enLogFuncMode.LOG_CYCLIC, logger.LoggChannel[2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].LoggingMode);
+            Assert.Equal(enEventType.EVENT_DIGBOTH, logger.LoggChannel[0].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].mEvent[0].EventType);
+            Assert.Equal("0800 123", logger.PhoneNumbersToDial[2]);
+
+            Assert.Equal(enComms.COMMS_CONNECT_ERR, new Logger(new SerialPortSettings { PortName = "COM20" }).ReadConfig(true, true));
+        }
+
+        [Fact]
+        public void ProgramSendsTheConfigurationAFreshLoggerReadsBack()
+        {
+            PrimeLogLogger device = Device("COM22");
+            device.ClockOffset = TimeSpan.FromHours(-3);
+            Logger logger = Configured("COM22");
+            Assert.Equal(enComms.COMMS_NO_ERR, logger.Program());
+
+            Assert.InRange((int)(device.Clock - Julian.GetCurTimeLoggerFormat(0)), -2, 2);
+            Assert.True(device.Boards[0].LoggingFunctions.ContainsKey(12));
+            Assert.Equal(16, device.Boards[0].LoggingFunctions[12].Config[2]);
+            Assert.True(device.Boards[1].LoggingFunctions.ContainsKey(1));
+            Assert.Equal(1, device.Boards[0].EventTriggers[12][1]);
+            Assert.Equal((int)enAnaSensType.SENSTYPE_TRANSDUCER << 1, device.Boards[0].SensorConfig[2] & 0x0E);
+            Assert.True(device.Boards[0].EventCapacity > 0);
+            Assert.Equal("Reservoir", new CmdHostSiteInfoView(device.HostBlocks[0]).SiteName);
+
+            Logger copy = new Logger(new SerialPortSettings { PortName = "COM22" });
+            Assert.Equal(enComms.COMMS_NO_ERR, copy.ReadConfig(true, true));
+            Assert.Equal("Reservoir", copy.SiteName);
+            Assert.Equal("Outlet", copy.Notes);
+            Assert.Equal("Leak test", copy.TestName);
+            Assert.Equal("D12", copy.DMA);
+            Assert.Equal(enLoggerType.PrimeLog_4, copy.LoggerType);
+            Assert.Equal((int)enAnaSens.PRES_10BAR, copy.LoggChannel[2].AnaSensor.SensorIndex);
+            Assert.Equal(16, copy.LoggChannel[2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].MeasurementInterval);
+            Assert.Equal(enLogFuncMode.LOG_STOPWHENFULL, copy.LoggChannel[2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].LoggingMode);
+            Assert.Equal(19, copy.LoggChannel[3].m_objLoggerData[(int)enLogFuncType.FUNC_TOTAL].MeasurementInterval);
+            Assert.Equal(5f, ((FlowMeter)copy.LoggChannel[3].DigSensor.Application).FCAL);
+            Event high = copy.LoggChannel[2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].mEvent[0];
+            Assert.Equal(enEventType.EVENT_GTTHRES, high.EventType);
+            Assert.Equal(60f, high.HighThreshold, 1.1f);
+        }
+    }
+
+    internal class CmdHostSiteInfoView : CmdHostSiteInfo
+    {
+        public CmdHostSiteInfoView(byte[] block)
+        {
+            Array.Copy(block, Data, block.Length);
+        }
+    }
+}
