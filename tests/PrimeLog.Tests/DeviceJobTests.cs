@@ -148,6 +148,122 @@ namespace PrimeLog.Tests
             Assert.Equal(enEventType.EVENT_GTTHRES, high.EventType);
             Assert.Equal(60f, high.HighThreshold, 1.1f);
         }
+        [Fact]
+        public void ReadBackGetsCalibratedReadingsEventsAndSetsTheClock()
+        {
+            PrimeLogLogger device = Device("COM23");
+            Logger logger = Configured("COM23");
+            Channel weir = logger.LoggChannel[(int)enChanNum.CHANNEL_ANA2];
+            weir.AnaSensor.SetSensor((int)enAnaSens.DEPTH_1BAR);
+            weir.SetApplication((int)enAnaApp.APP_RECTWEIR);
+            weir.AnaSensor.Application = new RectangularWeir(1f, 1f, 2.5f, 0f);
+            weir.m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].MeasurementInterval = 16;
+            weir.m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].LoggingMode = enLogFuncMode.LOG_STOPWHENFULL;
+            weir.m_objLoggerData[(int)enLogFuncType.FUNC_TOTAL].MeasurementInterval = 19;
+            Assert.Equal(enComms.COMMS_NO_ERR, logger.Program());
+            uint first = device.Clock - 3 * 900;
+            uint hour = device.Clock - device.Clock % 3600 - 3600;
+            StandInLoggingFunction head = device.Boards[1].LoggingFunctions[12];
+            head.Values.AddRange(new uint[] { 1000, 1000, 1000, 1000, 1000, 1000 });
+            head.FirstValueTime = hour;
+            head.IntervalSeconds = 900;
+            StandInLoggingFunction average = device.Boards[0].LoggingFunctions[12];
+            average.Values.AddRange(new uint[] { 1000, 2000, 3000, 4000 });
+            average.FirstValueTime = first;
+            average.IntervalSeconds = 900;
+            device.Boards[0].Events.Add(BitConverter.GetBytes(first + 60).Concat(new byte[] { 2 | (1 << 3), 12, 0xA0, 0x0F }).ToArray());
+            device.Boards[0].CurrentValues[18] = 3000;
+            device.SetNvr(412, 2000);
+            device.SetNvr(420, 3200 * 16);
+            device.ClockOffset = TimeSpan.FromMinutes(-10);
+
+            Logger reader = new Logger(new SerialPortSettings { PortName = "COM23" });
+            Assert.Equal(enComms.COMMS_NO_ERR, reader.ReadConfig(true, true));
+            Assert.Equal(enComms.COMMS_NO_ERR, reader.ReadBack(false, true, true));
+
+            LoggerData readings = reader.LoggChannel[2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE];
+            double range = reader.LoggChannel[2].AnaSensor.Sensor.Range;
+            Assert.Equal(new[] { 10 * range, 20 * range, 30 * range, 40 * range }.Select(p => Math.Round(p, 2)), readings.Data.Cast<double>().Select(p => Math.Round(p, 2)));
+            Assert.Equal(new[] { 0u, 900u, 1800u, 2700u }, readings.TimeData.Cast<uint>().Select(p => p - readings.Start));
+            Assert.Equal((uint)Julian.LoggerTimeToJulian(first), readings.Start);
+            EventLogEntry threshold = reader.EventLog.EventLogEntries.Cast<EventLogEntry>().Single(p => p.EventType == EventType.THRESHOLD_EVNT);
+            Assert.Equal(4000 / 100.0 * range, threshold.m_dblValue, 2);
+            Assert.InRange((int)(device.Clock - Julian.GetCurTimeLoggerFormat(0)), -2, 2);
+            Assert.Equal(new byte[] { 18, 19, 20 }, device.Boards[0].LoggingFunctions.Keys.Where(p => p >= 18));
+
+            LoggerData total = reader.LoggChannel[5].m_objLoggerData[(int)enLogFuncType.FUNC_TOTAL];
+            double flow = new RectangularWeir(1f, 1f, 2.5f, 0f).CalAppValue(1000 / 100.0 * reader.LoggChannel[5].AnaSensor.Sensor.Range / 1000);
+            Assert.Equal(5 * flow, (double)total.Data[0], 3);
+            Assert.Equal((uint)Julian.LoggerTimeToJulian(hour) + 3600, (uint)total.TimeData[0]);
+
+            ArrayList functions = reader.GetLogData(new[] { ReadingsTypeEnum.Average, ReadingsTypeEnum.Minimum, ReadingsTypeEnum.Maximum, ReadingsTypeEnum.Total }, "Analogue");
+            LoggingFunction exported = functions.Cast<LoggingFunction>().First();
+            Assert.Equal(TimeSpan.FromMinutes(15), exported.DataInterval);
+            Assert.Equal(Julian.JulianToDateTime(Julian.LoggerTimeToJulian(first)), exported.StartTime);
+            Assert.Equal(readings.Data.Cast<double>(), exported.Readings.Cast<double>());
+        }
+
+        [Fact]
+        public void LiveValuesAutoZeroAndEventsOnlyUseTheBoards()
+        {
+            PrimeLogLogger device = Device("COM24");
+            Logger logger = Configured("COM24");
+            Assert.Equal(enComms.COMMS_NO_ERR, logger.Program());
+            device.Boards[0].CurrentValues[1] = 500;
+            device.Boards[0].CurrentValues[2] = 30;
+            device.Boards[0].AnalogReadings = new List<int> { 990, 1010 };
+            FlowMeter meter = (FlowMeter)logger.LoggChannel[0].DigSensor.Application;
+            meter.FCAL = 2f;
+            meter.SamplePeriod = 10;
+
+            Assert.Equal(enComms.COMMS_NO_ERR, logger.ReadCurrentValues());
+            Assert.Equal(1000.0, logger.LoggChannel[0].CurrentTotal);
+            Assert.Equal(6.0, logger.LoggChannel[0].CurrentValue);
+            Assert.Equal(10 * logger.LoggChannel[2].AnaSensor.Sensor.Range, logger.LoggChannel[2].CurrentValue, 3);
+            int zero = 0;
+            Assert.Equal(enComms.COMMS_NO_ERR, logger.ReadAutoZero(0, ref zero));
+            Assert.Equal(1000, zero);
+            logger.Disconnect();
+
+            device.Boards[0].AnalogReadings = new List<int> { 40, 60 };
+            using (DialogAnswerer answerer = new DialogAnswerer(DialogResult.OK))
+            {
+                Assert.Equal(enComms.COMMS_NO_ERR, logger.AutoCal(2, logger, true));
+                Assert.Contains("Auto Zero Successful", answerer.Texts.Single());
+            }
+            Assert.Equal(50f, logger.LoggChannel[2].AnaSensor.Sensor.Offset);
+            Assert.Equal(50f, BitConverter.ToSingle(device.HostBlocks[6], 11));
+
+            Event low = logger.LoggChannel[2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].mEvent[0];
+            low.EventType = enEventType.EVENT_LTTHRES;
+            low.LowThreshold = 20f;
+            Event output = logger.LoggChannel[2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].mEvent[1];
+            output.EventType = enEventType.EVENT_GTTHRES;
+            output.cvr = 12;
+            output.HighThreshold = 80f;
+            output.Output = 0;
+            Assert.Equal(enComms.COMMS_NO_ERR, logger.SetEvents(0, true));
+            Assert.Equal(2, device.Boards[0].EventTriggers[12][1]);
+            Assert.Equal(1, device.Boards[0].OutputTriggers[0][2] & 0x7F);
+            Assert.Equal(12, device.Boards[0].OutputTriggers[0][1]);
+        }
+
+        [Fact]
+        public void SerialCheckAndFactoryResetTalkToTheLoggerOnThePort()
+        {
+            PrimeLogLogger device = Device("COM25");
+            device.SerialNumber = 8812;
+            device.HostBlocks[0][0] = (byte)'X';
+            Logger logger = new Logger(new SerialPortSettings { PortName = "COM25" });
+            Assert.True(logger.CheckSerialNumber(8812));
+            Assert.False(logger.CheckSerialNumber(8813));
+            logger.Disconnect();
+
+            Assert.Equal(enComms.COMMS_NO_ERR, new Logger(new SerialPortSettings { PortName = "COM25" }).FactoryReset());
+            Assert.Equal(1, device.FactoryResets);
+            Assert.Equal(0, device.HostBlocks[0][0]);
+            Assert.Equal(enComms.COMMS_CONNECT_ERR, new Logger(new SerialPortSettings { PortName = "COM26" }).FactoryReset());
+        }
     }
 
     internal class CmdHostSiteInfoView : CmdHostSiteInfo

@@ -162,21 +162,20 @@ namespace DalleRex.CommonData
         }
 
         /// <summary>
-        /// Gets the number a PrimeLog host block stores for this unit: its place among the units of the
-        /// measurement type's quantity.
+        /// Gets the number a PrimeLog host block stores for this unit: its code.
         /// </summary>
         public int GetPrimeLogdataUnitIndex(LoggingFunctionEnum measType)
         {
-            return Array.IndexOf(GetPrimeLogBaseUnits(measType).GetConvertableUnits(), this);
+            return (int)Unit;
         }
 
         /// <summary>
-        /// Gets the unit a PrimeLog host block stores as a number; an unknown number gives the default units.
+        /// Gets the unit a PrimeLog host block stores as a number; an unknown number gives the measurement
+        /// type's default units.
         /// </summary>
         public static DataUnitsType FindPrimeLogDataUnit(LoggingFunctionEnum measType, byte unitIndex)
         {
-            DataUnitsType[] units = GetPrimeLogBaseUnits(measType).GetConvertableUnits();
-            return unitIndex < units.Length ? units[unitIndex] : GetPrimeLogDefaultUnits(measType);
+            return Enum.IsDefined(typeof(DataUnitsEnum), (int)unitIndex) ? new DataUnitsType((DataUnitsEnum)unitIndex) : GetPrimeLogDefaultUnits(measType);
         }
 
         public static explicit operator DataUnitsType(DataUnitsEnum unit)

@@ -866,7 +866,7 @@ namespace DalleRex.PrimeLogControl
 						communication.CommandAdd.Slave = i;
 
 						// save the existing event log (for comparison purposes)
-						EventLog.ClearAllData();
+						if (i == 0) EventLog.ClearAllData();
 						ReadEventLog(i);
 
 						communication.Set(cmdMemAllocation);
