@@ -122,7 +122,7 @@ namespace DalleRex.DateTimeControl
             {
                 System.Drawing.Rectangle rct;
                 Win32.GetWindowRect(_hWnd, out rct);
-                System.Drawing.Size Size = new System.Drawing.Size(rct.Width, rct.Height);
+                System.Drawing.Size Size = new System.Drawing.Size(rct.Width - rct.Left, rct.Height - rct.Top);
                 return Size;
             }
             set
