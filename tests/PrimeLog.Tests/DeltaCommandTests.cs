@@ -70,6 +70,7 @@ namespace PrimeLog.Tests
             Assert.False(echo.Parse("dNAME=1", out error));
             Assert.IsType<WrongPrefixErrorReport>(error);
             Assert.Contains("dNAME=1", error.ReportText);
+            Assert.Equal("Wrong prefix", error.ErrorCategory);
 
             Assert.False(echo.Parse("dECHO=1,0", out error));
             ParameterCountErrorReport count = Assert.IsType<ParameterCountErrorReport>(error);

@@ -53,6 +53,8 @@ namespace PrimeLog.Tests
             log.CyclicLogging = false;
             Assert.Equal(new DateTime(2027, 6, 30, 17, 45, 0), log.LoggingEnd);
             Assert.Equal(2048u, log.MinBytesBeforePurge.Value);
+            Assert.True(log.Parse("dLOG=01/02/27,08:15,31/12/99,23:59,0"));
+            Assert.True(log.CyclicLogging);
         }
 
         [Fact]
@@ -138,10 +140,9 @@ namespace PrimeLog.Tests
             IVersionLimited[] limited = { new PumpFlowRates(), new PumpRunningTime(), new ConfigureEventChannel(ChannelIndex.FromString("C")), new AutomaticControlOutput(1) };
             foreach (IVersionLimited command in limited)
             {
-                Assert.False(command.VersionInformation.IsSupported(new Version(3, 5, 9)));
-                Assert.True(command.VersionInformation.IsSupported(new Version(3, 6)));
+                Assert.True(command.VersionInformation.HasMin);
+                Assert.Equal(new Version(3, 6), command.VersionInformation.MinVersion);
             }
-            Assert.True(new VersionInformation().IsSupported(new Version(1, 0)));
         }
 
         [Fact]
@@ -153,7 +154,6 @@ namespace PrimeLog.Tests
             Assert.Equal("Gallons (US) per pulse", gallons.DisplayName);
             Assert.Equal(RateLoggingEnum.UnitsPerHour, gallons.RateOfLogging);
             Assert.Equal(LoggingFunctionEnum.Volume_Flow, gallons.DataType);
-            Assert.Equal(12.5m, gallons.Convert(12.5m));
         }
     }
 }

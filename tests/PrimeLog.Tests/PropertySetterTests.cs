@@ -59,6 +59,9 @@ namespace PrimeLog.Tests
             Assert.False(missing.SetValue(site));
             Assert.False(missing.CheckValue(site));
             Assert.Null(missing.GetCurrentState(site));
+            PropertySetter repeated = new PropertySetter("Name.Name", "x");
+            Assert.False(repeated.CheckValue(site));
+            Assert.Null(repeated.GetCurrentState(site));
             Assert.False(new PropertySetter("Upstream.Name", "x").SetValue(new Site()));
         }
     }

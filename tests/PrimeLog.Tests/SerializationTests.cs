@@ -12,6 +12,11 @@ namespace PrimeLog.Tests
 {
     public class SerializationTests
     {
+        public class SiteInfo : XMLBinaryPackageInfo
+        {
+            public string Site { get; set; }
+        }
+
         [Fact]
         public void CommandsRoundTripThroughXml()
         {
@@ -50,7 +55,7 @@ namespace PrimeLog.Tests
         public void PackageSavesLoadsAndDecodes()
         {
             byte[] content = Enumerable.Range(0, 300).Select(i => (byte)(i * 7)).ToArray();
-            XMLBinaryPackage package = new XMLBinaryPackage { PackageInformation = new XMLBinaryPackageInfo { PackageVersion = new XMLBinaryPackageVersion("1.2.3.4"), MaxChannels = 6 } };
+            XMLBinaryPackage package = new XMLBinaryPackage { PackageInformation = new SiteInfo { PackageVersion = new XMLBinaryPackageVersion("1.2.3.4"), MaxChannels = 6, Site = "Weir 3" } };
             Assert.True(package.SetContent(content));
 
             string directory = Path.Combine(Path.GetTempPath(), "pbp-" + Guid.NewGuid().ToString("N"));
@@ -62,6 +67,7 @@ namespace PrimeLog.Tests
                 Assert.Equal(300, loaded.Size);
                 Assert.Equal(6, loaded.PackageInformation.MaxChannels);
                 Assert.Equal(3, loaded.PackageInformation.PackageVersion.Build);
+                Assert.Equal("Weir 3", ((SiteInfo)loaded.PackageInformation).Site);
 
                 MemoryStream stream = new MemoryStream();
                 Assert.True(package.Save(stream));

@@ -27,16 +27,5 @@ namespace Valmebex.Logger.DeltaSeries
         {
             return m_Letter;
         }
-
-        public override bool Equals(object obj)
-        {
-            ChannelIndex other = obj as ChannelIndex;
-            return other != null && other.m_Letter == m_Letter;
-        }
-
-        public override int GetHashCode()
-        {
-            return m_Letter.GetHashCode();
-        }
     }
 }

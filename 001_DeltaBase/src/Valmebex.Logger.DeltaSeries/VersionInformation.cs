@@ -16,13 +16,5 @@ namespace Valmebex.Logger.DeltaSeries
         /// Gets or sets the lowest firmware version that supports the command.
         /// </summary>
         public Version MinVersion { get; set; }
-
-        /// <summary>
-        /// Whether a logger with this firmware version supports the command.
-        /// </summary>
-        public bool IsSupported(Version firmwareVersion)
-        {
-            return !HasMin || firmwareVersion >= MinVersion;
-        }
     }
 }

@@ -67,7 +67,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         private void SetCyclicLoggingFromParse()
         {
             //set cyclic mode to be true if its correct
-            if (EndDate.Value == new DateTime(0099, 12, 31))
+            if (EndDate.Value == new DateTime(2099, 12, 31))
             {
                 if ((EndTime.Value.Hour == 23)
                     && (EndTime.Value.Minute == 59)

@@ -165,7 +165,7 @@ namespace Valmebex.Utilities
             List<Type> additonalTypes = new List<Type>();
             var assemblies = AppDomain.CurrentDomain.GetAssemblies();
             foreach (var assembly in assemblies)
-                additonalTypes.AddRange(Assembly.GetExecutingAssembly().GetTypes().Where(t => { return typeof(XMLBinaryPackageInfo).IsAssignableFrom(t); }));
+                additonalTypes.AddRange(assembly.GetTypes().Where(t => { return typeof(XMLBinaryPackageInfo).IsAssignableFrom(t); }));
 
             var serializer = new XmlSerializer(typeof(XMLBinaryPackage), additonalTypes.ToArray());
             return serializer;

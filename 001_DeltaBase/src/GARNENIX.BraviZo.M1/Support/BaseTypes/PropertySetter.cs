@@ -103,6 +103,7 @@ namespace Valmebex.CommonLib
                 }
 
                 String pathToResolve = propertyNames[i];
+                resultInfo = null;
                 PropertyInfo[] info = currentType.GetProperties(BindingFlags.Public |
                                                                 BindingFlags.Instance | BindingFlags.Static);
 
@@ -115,7 +116,7 @@ namespace Valmebex.CommonLib
                     }
                 }
 
-                if (resultInfo == null || resultInfo.Name != pathToResolve)
+                if (resultInfo == null)
                 {
                     return null;
                 }
