@@ -21,6 +21,8 @@ namespace PrimeLog.Tests
             ConstrictedRectangularWeir constricted = new ConstrictedRectangularWeir();
             Assert.Equal(56.44, constricted.CalAppValue(0.1), 1);
             Assert.Equal(LoggingFunction.NO_VALUE, constricted.CalAppValue(-0.1));
+            double narrow = new ConstrictedRectangularWeir(4f, 0.1f, 1f, 2.5f, 0f).CalAppValue(0.1);
+            Assert.InRange(narrow, new ConstrictedRectangularWeir(8f, 0.1f, 1f, 2.5f, 0f).CalAppValue(0.1), new ConstrictedRectangularWeir(2.6667f, 0.1f, 1f, 2.5f, 0f).CalAppValue(0.1));
 
             VenturiChannel venturi = new VenturiChannel(1f, 1f, 1f, 2.5f, 0f);
             Assert.Equal(53.90, venturi.CalAppValue(0.1), 1);
@@ -34,12 +36,13 @@ namespace PrimeLog.Tests
         [Fact]
         public void LookupTableInterpolatesInItsUnits()
         {
-            float[] heights = { 0.1f, 0.2f, 0.4f };
+            float[] heights = { 0f, 0.2f, 0.4f };
             float[] flows = { 0f, 864f, 2592f };
             LookupTable table = new LookupTable(3, ref heights, ref flows, new DataUnitsType(DataUnitsEnum.LEVEL_METRES), new DataUnitsType(DataUnitsEnum.DATAUNITS_CUBICMETRESPERDAY));
             Assert.Equal(20.0, table.CalAppValue(0.3), 3);
-            Assert.Equal(5.0, table.CalAppValue(0.15), 3);
-            Assert.Equal(LoggingFunction.NO_VALUE, table.CalAppValue(0.05));
+            Assert.Equal(7.5, table.CalAppValue(0.15), 3);
+            Assert.Equal(0.0, table.CalAppValue(0.0), 3);
+            Assert.Equal(LoggingFunction.NO_VALUE, table.CalAppValue(-0.05));
             Assert.Equal(40.0, table.CalAppValue(0.5), 3);
         }
     }

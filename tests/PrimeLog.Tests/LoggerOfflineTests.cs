@@ -114,6 +114,10 @@ namespace PrimeLog.Tests
             Assert.Equal(5000 / 100.0 * range + 1.5, logger.CalibrateValue(analogue, 12, 5000), 3);
             Assert.Equal(Logger.FLOAT_NO_VALUE, logger.CalibrateValue(analogue, 12, 0x8282));
             Assert.InRange(analogue.UnCalValue(analogue.CalValue(4000u, true, true, eCVRNumber.cvr12), true, true, eCVRNumber.cvr12), 3999, 4001);
+            ((TransducerSensor)analogue.AnaSensor.Sensor).NonLinear = 1000f;
+            Assert.Equal((-20 - 0.46875) / 100 * range + 1.5, logger.CalibrateValue(analogue, 12, 0xFFEC), 3);
+            VoltageSensor volts = new VoltageSensor(1f, 10f, 0f, 16, 1000, 0);
+            Assert.Equal(500, volts.UnCalPressureValue(volts.CalPressureValue(500, true, false), true, false));
 
             Channel digital = logger.LoggChannel[(int)enChanNum.CHANNEL_DIG1A];
             FlowMeter meter = (FlowMeter)digital.DigSensor.Application;
@@ -167,13 +171,17 @@ namespace PrimeLog.Tests
             Assert.Equal(new DateTime(2026, 5, 1, 12, 1, 40), entry.m_dtDateTime);
             Assert.Equal(5, entry.m_intChannel);
             Assert.Equal(-1, log.GetEntry(5, ref entry));
+            byte[] secondBoard = EventRecord(start + 250, 6, 1, 17, 0);
+            log.AppendData(1, logger, ref secondBoard);
+            log.GetEntry(5, ref entry);
+            Assert.Equal((int)enChanNum.CHANNEL_DIG2B, entry.m_intChannel);
 
             Assert.Equal(3, log.NumEntries((int)EventType.CHANGE_OF_STATE_EVNT, 16, start, start + 300));
             Assert.Equal(1, log.NumEntries((int)EventType.CHANGE_OF_STATE_EVNT, 16, start + 60, start + 120));
             EventLogEntry[] found = new EventLogEntry[2];
             Assert.Equal(2, log.FindEntries((int)EventType.CHANGE_OF_STATE_EVNT, 16, start, start + 100, ref found));
             Assert.Equal(new[] { 1, 0 }, found.Select(p => p.EventState));
-            Assert.Equal(0, log.NumEntries((int)EventType.CHANGE_OF_STATE_EVNT, 17, start, start + 300));
+            Assert.Equal(1, log.NumEntries((int)EventType.CHANGE_OF_STATE_EVNT, 17, start, start + 300));
         }
 
         [Fact]
@@ -197,6 +205,12 @@ namespace PrimeLog.Tests
             Assert.Equal(20f, read.LowThreshold, count);
             Assert.Equal(2f, read.DeadBand, count);
             Assert.Equal(1, read.Alarm);
+
+            Event below = new Event { EventType = enEventType.EVENT_LTTHRES, cvr = 12, LowThreshold = 20f, DeadBand = 2f };
+            below.PackEventBlock(trigger, analogue);
+            read.UnPackEventBlock(trigger, analogue);
+            Assert.Equal(20f, read.LowThreshold, count);
+            Assert.Equal(2f, read.DeadBand, count);
 
             Event above = new Event { EventType = enEventType.EVENT_GTTHRES, cvr = 12, HighThreshold = 40f, DeadBand = 1f };
             CmdOutputTrigger output = new CmdOutputTrigger();

@@ -258,12 +258,12 @@ namespace DalleRex.PrimeLogControl.Sensors
 					if( a_bolUseOffset )
 					{
 						fltRet = System.Convert.ToDouble(
-							a_intValue - Offset + nonLin ) ;
+							intTemp - Offset + nonLin ) ;
 					}
 					else
 					{
 						fltRet = System.Convert.ToDouble(
-							a_intValue  + nonLin ) ;
+							intTemp  + nonLin ) ;
 					}
 
 					fltRet /= PCAL / 10000.0 ;

@@ -416,9 +416,9 @@ namespace DalleRex.PrimeLogControl.Sensors
 
             switch ((int)(Range * 10))
             {
-                case 10: if ((1 - fltOffset) != 0)
+                case 10: if ((2 - fltOffset) != 0)
                 {
-                    dblValue = dblValue * (1 - fltOffset); break;
+                    dblValue = dblValue * (2 - fltOffset); break;
                 } break;
                 case 698: if ((5 - fltOffset) != 0)
                           {

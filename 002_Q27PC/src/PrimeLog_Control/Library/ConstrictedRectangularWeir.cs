@@ -225,7 +225,7 @@ namespace DalleRex.PrimeLogControl
 			//Table from propagator file
 			doubleLookup[] CeTemp = new doubleLookup[42];
 			CeTemp[0] = new doubleLookup(0.5859, -0.0026);
-			CeTemp[1] = new doubleLookup(0.5962, -0.0043);
+			CeTemp[1] = new doubleLookup(0.5862, -0.0043);
 			CeTemp[2] = new doubleLookup(0.5865, -0.0058);
 			CeTemp[3] = new doubleLookup(0.5869, -0.0070);
 			CeTemp[4] = new doubleLookup(0.5872, -0.0077);

@@ -201,7 +201,7 @@ namespace DalleRex.PrimeLogControl
 			{
 				dblInGradient = a_dblValue - m_pfltHeight[intIndex]; //find our hight in the table
 
-				if(dblInGradient > 0.0)
+				if(dblInGradient >= 0.0)
 				{
 					break;
 				}

@@ -251,7 +251,7 @@ namespace DalleRex.PrimeLogControl
 
             m_fltLoThreshold =
                  (float)a_objChannel.CalValue(
-                   a_objEventTrigger.LowThreshold + (int)m_fltDeadband,
+                   a_objEventTrigger.LowThreshold + (a_objEventTrigger.LowReturn - a_objEventTrigger.LowThreshold) / 2,
                    true, false, (eCVRNumber)cvr); ;
 
             // now correct the deadband setting
@@ -409,7 +409,7 @@ namespace DalleRex.PrimeLogControl
 
                 m_fltLoThreshold =
                      (float)a_objChannel.CalValue(
-                        a_objOutputTrigger.LowThreshold + (int)m_fltDeadband,
+                        a_objOutputTrigger.LowThreshold + (a_objOutputTrigger.LowReturn - a_objOutputTrigger.LowThreshold) / 2,
                         true, false, (eCVRNumber)m_ucCVR);
 
                 // now correct the deadband setting

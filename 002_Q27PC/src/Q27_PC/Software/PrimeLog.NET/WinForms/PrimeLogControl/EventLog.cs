@@ -151,7 +151,7 @@ namespace DalleRex.PrimeLogControl
 				case CommonData.EventType.CHANGE_OF_STATE_EVNT:
 					// Status Change state is 1 byte
 					log.m_bytCVR = a_chrpData[5];
-                    log.m_intChannel = PLUtility.Instance.CVRToChannel(log.m_bytCVR);
+                    log.m_intChannel = PLUtility.Instance.CVRToChannel(log.m_bytCVR) + (a_intSlave * 3);
                     break;
                 case CommonData.EventType.THRESHOLD_EVNT:
 					log.m_bytCVR = a_chrpData[5];
