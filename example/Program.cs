@@ -42,7 +42,7 @@ namespace Example
             device.HostBlocks[4] = model.PackData(CmdHostInfo.enHostBlock.Digital1, new byte[64]);
             device.HostBlocks[6] = model.PackData(CmdHostInfo.enHostBlock.Analogue1, new byte[64]);
             uint firstReading = device.Clock - device.Clock % 900 - 4 * 900;
-            device.Boards[0].LoggingFunctions[12] = Function(12, 16, firstReading, 900, 4412, 4398, 4405, 4420);
+            device.Boards[0].LoggingFunctions[12] = Function(12, 16, firstReading, 900, 44, 43, 44, 45);
             device.Boards[0].LoggingFunctions[1] = Function(1, 19, firstReading, 3600, 120, 135);
             SerialPort.Register("COM1", device);
 

@@ -1,6 +1,7 @@
 // Stand-in for the Valmebex.ModemComms library (Windows telephony, TAPI), which these machines lack.
 // It has one line; dialling a number connects the port to the device registered for that number
-// (RegisterNumber), raising the events a modem would; a number with no device gives NoAnswer.
+// (RegisterNumber), raising the events a modem would; a number with no device gives NoAnswer. The dialling
+// locations are the telephony host's, machine-wide (HostLocations), filled by the caller.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -81,15 +82,22 @@ namespace Valmebex.ModemComms
 
         private static readonly Dictionary<string, ISerialDevice> m_Numbers = new Dictionary<string, ISerialDevice>();
         private static Line[] m_Lines = new Line[0];
-        private readonly Locations m_Locations = new Locations();
+        private static readonly Locations m_Locations = new Locations();
         private ISerialDevice m_Dialled;
-        private Line m_Line;
 
         public static Tapi Tapi { get; set; }
 
         public static Line[] Lines
         {
             get { return m_Lines; }
+        }
+
+        /// <summary>
+        /// The dialling locations of the telephony host, machine-wide: every modem dials through them.
+        /// </summary>
+        public static Locations HostLocations
+        {
+            get { return m_Locations; }
         }
 
         /// <summary>
@@ -141,7 +149,6 @@ namespace Valmebex.ModemComms
 
         public void ResetTapi(Line line)
         {
-            m_Line = line;
         }
 
         /// <summary>
@@ -149,7 +156,6 @@ namespace Valmebex.ModemComms
         /// </summary>
         public DisconnectError DialNumber(Line line, string number)
         {
-            m_Line = line ?? m_Line;
             int deviceID = (int)LineHandle;
             if (Dialling != null)
             {

@@ -12,7 +12,8 @@ using Valmebex.SerialComms;
 namespace PrimeLogStandIn
 {
     /// <summary>
-    /// A logging function of a board: its 48-byte block as last set, and the raw values it has logged.
+    /// A logging function of a board: its 48-byte block as last set, and the raw values it has logged, in the
+    /// order written; with a value count (bytes 5-8 of the block) they fill a ring of that many positions.
     /// </summary>
     public class StandInLoggingFunction
     {
@@ -22,6 +23,7 @@ namespace PrimeLogStandIn
         public uint FirstValueTime;
         public int IntervalSeconds;
         public uint NextPos;
+        public uint OldestPos;
     }
 
     /// <summary>
@@ -38,10 +40,11 @@ namespace PrimeLogStandIn
         public Dictionary<byte, uint> CurrentValues = new Dictionary<byte, uint>();
         /// <summary>The raw A/D readings of the analogue input, returned in turn.</summary>
         public List<int> AnalogReadings = new List<int> { 0 };
-        /// <summary>The event records (8 bytes each), oldest first.</summary>
+        /// <summary>The event records (8 bytes each), oldest first; record k is in ring position k % EventCapacity.</summary>
         public List<byte[]> Events = new List<byte[]>();
         /// <summary>The number of event records the memory holds.</summary>
         public uint EventCapacity;
+        public uint OldestEvent;
         public uint LoggingMemory = 120720;
         internal int NextReading;
 
@@ -76,7 +79,7 @@ namespace PrimeLogStandIn
         public byte[][] HostBlocks = Enumerable.Range(0, 10).Select(i => new byte[64]).ToArray();
         public byte[][] PhoneNumbers = Enumerable.Range(0, 4).Select(i => Enumerable.Repeat((byte)0xFF, 48).ToArray()).ToArray();
         public PrimeLogBoard[] Boards = { new PrimeLogBoard(), new PrimeLogBoard() };
-        public int MemoryClears, FactoryResets, HangUps;
+        public int FactoryResets, HangUps;
 
         private readonly List<byte> m_Input = new List<byte>();
 
@@ -158,7 +161,6 @@ namespace PrimeLogStandIn
                 case 0x01:
                     if (set)
                     {
-                        MemoryClears++;
                         board.Clear();
                         return new byte[0];
                     }
@@ -208,7 +210,7 @@ namespace PrimeLogStandIn
                 case 0x09:
                     uint capacity = board.EventCapacity;
                     uint current = capacity == 0 ? 0 : (uint)(board.Events.Count % capacity);
-                    return BitConverter.GetBytes(current).Concat(BitConverter.GetBytes(0u)).Concat(BitConverter.GetBytes(capacity)).ToArray();
+                    return BitConverter.GetBytes(current).Concat(BitConverter.GetBytes(board.OldestEvent)).Concat(BitConverter.GetBytes(capacity)).ToArray();
                 case 0x0A:
                     return EventRecords(board, BitConverter.ToUInt32(p, 0), p[4]);
                 case 0x0B:
@@ -295,13 +297,26 @@ namespace PrimeLogStandIn
             int sent = 0;
             uint capacity = board.EventCapacity;
             uint current = capacity == 0 ? 0 : (uint)(board.Events.Count % capacity);
-            while (sent < count && capacity > 0 && position != current && position < board.Events.Count)
+            while (sent < count && capacity > 0 && position != current && Written(board.Events.Count, capacity, position) >= 0)
             {
-                records.AddRange(board.Events[(int)position]);
+                records.AddRange(board.Events[(int)Written(board.Events.Count, capacity, position)]);
                 position = (position + 1) % capacity;
                 sent++;
             }
             return new[] { (byte)sent }.Concat(records).ToArray();
+        }
+
+        /// <summary>
+        /// Which record, in the order written, now fills a ring position (negative: none yet); record k is
+        /// written to position k % capacity, over the one before it. With no capacity there is no ring.
+        /// </summary>
+        private static long Written(int count, uint capacity, uint position)
+        {
+            if (capacity == 0)
+            {
+                return position < count ? (long)position : -1;
+            }
+            return position >= capacity ? -1 : count - 1 - ((count - 1 - (long)position) % capacity + capacity) % capacity;
         }
 
         private byte[] LoggingFunction(PrimeLogBoard board, byte request, byte[] p, out byte status)
@@ -335,10 +350,11 @@ namespace PrimeLogStandIn
             }
             byte[] block = (byte[])function.Config.Clone();
             uint count = (uint)function.Values.Count;
+            uint capacity = BitConverter.ToUInt32(function.Config, 5);
             BitConverter.GetBytes(count == 0 ? Clock : (uint)(function.FirstValueTime + (count - 1) * function.IntervalSeconds)).CopyTo(block, 32);
-            BitConverter.GetBytes(count).CopyTo(block, 36);
+            BitConverter.GetBytes(capacity == 0 ? count : count % capacity).CopyTo(block, 36);
             BitConverter.GetBytes(function.NextPos).CopyTo(block, 40);
-            BitConverter.GetBytes(0u).CopyTo(block, 44);
+            BitConverter.GetBytes(function.OldestPos).CopyTo(block, 44);
             return block;
         }
 
@@ -352,18 +368,23 @@ namespace PrimeLogStandIn
             }
             status = OK;
             uint position = BitConverter.ToUInt32(p, 1);
+            uint capacity = BitConverter.ToUInt32(function.Config, 5);
             int size = new[] { 1, 2, 4 }[Math.Min((int)p[5], 2)];
-            int count = (int)Math.Max(0, Math.Min(p[6], function.Values.Count - (long)position));
             if (p[6] == 0)
             {
                 function.NextPos = position;
             }
-            List<byte> reply = new List<byte> { (byte)count };
-            reply.AddRange(BitConverter.GetBytes((uint)(function.FirstValueTime + position * function.IntervalSeconds)));
-            for (int i = 0; i < count; i++)
+            long first = Written(function.Values.Count, capacity, position);
+            List<byte> values = new List<byte>();
+            int count = 0;
+            while (count < p[6] && Written(function.Values.Count, capacity, position + (uint)count) >= 0)
             {
-                reply.AddRange(BitConverter.GetBytes(function.Values[(int)position + i]).Take(size));
+                values.AddRange(BitConverter.GetBytes(function.Values[(int)Written(function.Values.Count, capacity, position + (uint)count)]).Take(size));
+                count++;
             }
+            List<byte> reply = new List<byte> { (byte)count };
+            reply.AddRange(BitConverter.GetBytes((uint)(function.FirstValueTime + (first < 0 ? position : first) * function.IntervalSeconds)));
+            reply.AddRange(values);
             return reply.ToArray();
         }
 

@@ -30,13 +30,11 @@ namespace Valmebex.SerialComms
     }
 
     /// <summary>
-    /// The port a line uses and its speed.
+    /// The port a line uses.
     /// </summary>
     public class SerialPortSettings
     {
         public string PortName { get; set; }
-
-        public int BaudRate { get; set; }
     }
 
     /// <summary>

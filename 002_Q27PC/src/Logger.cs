@@ -444,7 +444,7 @@ namespace DalleRex.PrimeLogControl
 			if(!UpdateCommsProgress())
 				return enComms.COMMS_ABORTED;
 
-			if((a_enUpdateClock == enSync.SYNCHRONISE_CLOCKS) || (cmdDateTime.Logger < 0x00015180))
+			if((a_enUpdateClock != enSync.Sync_Never) || (cmdDateTime.Logger < 0x00015180))
 			{
 				cmdDateTime.PC = m_objJulianConversion.GetCurTimeLoggerFormat(0);
 				if((intTimeBandSecs == 0) || (Convert.ToInt32(Math.Max(cmdDateTime.PC, cmdDateTime.Logger) - Math.Min(cmdDateTime.PC, cmdDateTime.Logger)) > intTimeBandSecs))

@@ -28,6 +28,7 @@ int InitCommonControlsEx(void *init)
     return init != 0;
 }
 
+/* The stand-in holds no window titles of Mono's forms, so it finds none. */
 void *FindWindow(const char *className, const char *windowName)
 {
     return 0;

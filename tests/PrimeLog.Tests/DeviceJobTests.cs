@@ -120,7 +120,21 @@ namespace PrimeLog.Tests
         {
             PrimeLogLogger device = Device("COM22");
             device.ClockOffset = TimeSpan.FromHours(-3);
+            device.SetNvr(412, 2000);
+            device.SetNvr(420, 3200 * 16);
+            device.SetNvr(416, 1000);
+            device.SetNvr(418, 2000 * 16);
+            device.Boards[0].CurrentValues[18] = 3000;
+            device.Boards[0].CurrentValues[20] = 1500;
             Logger logger = Configured("COM22");
+            logger.m_enUpdateClock = enSync.Sync_MoreThan;
+            logger.m_intTimeBandSecs = 60;
+            logger.BatteryLevel = new BatteryLevel { BatteryEvents = 1, LoggerLow = 3.3f, AuxLow = 7.5f };
+            Event board1 = logger.LoggChannel[(int)enChanNum.CHANNEL_ANA2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].mEvent[0];
+            board1.EventType = enEventType.EVENT_GTTHRES;
+            board1.cvr = 12;
+            board1.HighThreshold = 30f;
+            board1.Output = -1;
             Assert.Equal(enComms.COMMS_NO_ERR, logger.Program());
 
             Assert.InRange((int)(device.Clock - Julian.GetCurTimeLoggerFormat(0)), -2, 2);
@@ -129,7 +143,10 @@ namespace PrimeLog.Tests
             Assert.True(device.Boards[1].LoggingFunctions.ContainsKey(1));
             Assert.Equal(1, device.Boards[0].EventTriggers[12][1]);
             Assert.Equal((int)enAnaSensType.SENSTYPE_TRANSDUCER << 1, device.Boards[0].SensorConfig[2] & 0x0E);
-            Assert.True(device.Boards[0].EventCapacity > 0);
+            Assert.True(device.Boards[0].EventCapacity > 0 && device.Boards[1].EventCapacity > 0);
+            Assert.Equal(2600, BitConverter.ToInt16(device.Boards[0].EventTriggers[18], 4));
+            Assert.Equal(1500, BitConverter.ToInt16(device.Boards[0].EventTriggers[20], 4));
+            Assert.Equal(7.5f, new BatteryNVR { Aux6V = 1000, Aux9V = 2000 }.BatteryState(1500, 3));
             Assert.Equal("Reservoir", new CmdHostSiteInfoView(device.HostBlocks[0]).SiteName);
 
             Logger copy = new Logger(new SerialPortSettings { PortName = "COM22" });
@@ -147,6 +164,7 @@ namespace PrimeLog.Tests
             Event high = copy.LoggChannel[2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].mEvent[0];
             Assert.Equal(enEventType.EVENT_GTTHRES, high.EventType);
             Assert.Equal(60f, high.HighThreshold, 1.1f);
+            Assert.Equal(enEventType.EVENT_GTTHRES, copy.LoggChannel[(int)enChanNum.CHANNEL_ANA2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].mEvent[0].EventType);
         }
         [Fact]
         public void ReadBackGetsCalibratedReadingsEventsAndSetsTheClock()
@@ -171,7 +189,19 @@ namespace PrimeLog.Tests
             average.Values.AddRange(new uint[] { 1000, 2000, 3000, 4000 });
             average.FirstValueTime = first;
             average.IntervalSeconds = 900;
+            device.Boards[0].EventCapacity = 4;
+            device.Boards[0].OldestEvent = 2;
+            for (int i = 0; i < 4; i++)
+            {
+                device.Boards[0].Events.Add(BitConverter.GetBytes(first + (uint)i).Concat(new byte[] { 6 | (1 << 3), 16, 0, 0 }).ToArray());
+            }
             device.Boards[0].Events.Add(BitConverter.GetBytes(first + 60).Concat(new byte[] { 2 | (1 << 3), 12, 0xA0, 0x0F }).ToArray());
+            StandInLoggingFunction cyclic = device.Boards[1].LoggingFunctions[1];
+            BitConverter.GetBytes(6u).CopyTo(cyclic.Config, 5);
+            cyclic.Values.AddRange(new uint[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+            cyclic.FirstValueTime = hour - 7 * 3600;
+            cyclic.IntervalSeconds = 3600;
+            cyclic.OldestPos = 3;
             device.Boards[0].CurrentValues[18] = 3000;
             device.SetNvr(412, 2000);
             device.SetNvr(420, 3200 * 16);
@@ -188,9 +218,11 @@ namespace PrimeLog.Tests
             Assert.Equal((uint)Julian.LoggerTimeToJulian(first), readings.Start);
             EventLogEntry threshold = reader.EventLog.EventLogEntries.Cast<EventLogEntry>().Single(p => p.EventType == EventType.THRESHOLD_EVNT);
             Assert.Equal(4000 / 100.0 * range, threshold.m_dblValue, 2);
+            Assert.Equal(2, reader.EventLog.EventLogEntries.Cast<EventLogEntry>().Count(p => p.EventType == EventType.CHANGE_OF_STATE_EVNT && p.m_bytCVR == 16));
             Assert.InRange((int)(device.Clock - Julian.GetCurTimeLoggerFormat(0)), -2, 2);
             Assert.Equal(new byte[] { 18, 19, 20 }, device.Boards[0].LoggingFunctions.Keys.Where(p => p >= 18));
 
+            Assert.Equal(new[] { 25.0, 30.0, 35.0, 40.0 }, reader.LoggChannel[3].m_objLoggerData[(int)enLogFuncType.FUNC_TOTAL].Data.Cast<double>());
             LoggerData total = reader.LoggChannel[5].m_objLoggerData[(int)enLogFuncType.FUNC_TOTAL];
             double flow = new RectangularWeir(1f, 1f, 2.5f, 0f).CalAppValue(1000 / 100.0 * reader.LoggChannel[5].AnaSensor.Sensor.Range / 1000);
             Assert.Equal(5 * flow, (double)total.Data[0], 3);
@@ -211,18 +243,26 @@ namespace PrimeLog.Tests
             Assert.Equal(enComms.COMMS_NO_ERR, logger.Program());
             device.Boards[0].CurrentValues[1] = 500;
             device.Boards[0].CurrentValues[2] = 30;
+            device.Boards[0].CurrentValues[8] = 30;
             device.Boards[0].AnalogReadings = new List<int> { 990, 1010 };
             FlowMeter meter = (FlowMeter)logger.LoggChannel[0].DigSensor.Application;
             meter.FCAL = 2f;
             meter.SamplePeriod = 10;
+            FlowMeter meterB = (FlowMeter)logger.LoggChannel[1].DigSensor.Application;
+            meterB.FCAL = 2f;
+            meterB.SamplePeriod = 10;
 
             Assert.Equal(enComms.COMMS_NO_ERR, logger.ReadCurrentValues());
             Assert.Equal(1000.0, logger.LoggChannel[0].CurrentTotal);
             Assert.Equal(6.0, logger.LoggChannel[0].CurrentValue);
+            Assert.Equal(60.0, logger.LoggChannel[1].CurrentValue);
             Assert.Equal(10 * logger.LoggChannel[2].AnaSensor.Sensor.Range, logger.LoggChannel[2].CurrentValue, 3);
             int zero = 0;
             Assert.Equal(enComms.COMMS_NO_ERR, logger.ReadAutoZero(0, ref zero));
             Assert.Equal(1000, zero);
+            device.Boards[1].AnalogReadings = new List<int> { 300 };
+            Assert.Equal(enComms.COMMS_NO_ERR, logger.ReadAutoZero(1, ref zero));
+            Assert.Equal(300, zero);
             logger.Disconnect();
 
             device.Boards[0].AnalogReadings = new List<int> { 40, 60 };
@@ -246,6 +286,9 @@ namespace PrimeLog.Tests
             Assert.Equal(2, device.Boards[0].EventTriggers[12][1]);
             Assert.Equal(1, device.Boards[0].OutputTriggers[0][2] & 0x7F);
             Assert.Equal(12, device.Boards[0].OutputTriggers[0][1]);
+            Assert.Equal(enComms.COMMS_NO_ERR, logger.SetEvents(1, true));
+            Assert.Equal(2, device.Boards[0].EventTriggers[12][1]);
+            Assert.Equal(0, device.Boards[1].EventTriggers[12][1]);
         }
 
         [Fact]

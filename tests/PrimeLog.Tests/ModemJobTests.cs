@@ -37,6 +37,16 @@ namespace PrimeLog.Tests
             Assert.Equal("disconnected", calls[calls.Count - 1]);
             Assert.Equal(1, device.HangUps);
 
+            ModemPort.HostLocations.LocationList.Add(new Location { PermanentID = 3, LocalAccessCode = "9" });
+            ModemPort.HostLocations.CurrentLocation = 3;
+            ModemPort.RegisterNumber("01632 960001", null);
+            ModemPort.RegisterNumber("901632 960001", device);
+            calls.Clear();
+            logger.ThisPhoneNumber = "01632 960001";
+            Assert.Equal(DalleRex.PrimeLogControl.enComms.COMMS_NO_ERR, logger.ReadConfig(false, true));
+            logger.Disconnect();
+            Assert.Equal(new[] { "dialling 01632 960001", "connected Q 01632 960001", "connected Q 01632 960001", "disconnected" }, calls);
+
             Logger nobody = new Logger(new ModemPortSettings { CurrentLine = line }) { ThisPhoneNumber = "01632 960999" };
             Assert.Equal(DalleRex.PrimeLogControl.enComms.COMMS_CONNECT_ERR, nobody.ReadConfig(true, true));
         }

@@ -68,16 +68,6 @@ namespace DalleRex.PrimeLogComms
 		#endregion
 
 		#region Field Helpers
-		protected ushort GetUInt16(int a_intOffset)
-		{
-			return BitConverter.ToUInt16(m_bytData, a_intOffset);
-		}
-
-		protected void SetUInt16(int a_intOffset, ushort a_usValue)
-		{
-			Array.Copy(BitConverter.GetBytes(a_usValue), 0, m_bytData, a_intOffset, 2);
-		}
-
 		protected short GetInt16(int a_intOffset)
 		{
 			return BitConverter.ToInt16(m_bytData, a_intOffset);

@@ -420,6 +420,7 @@ namespace DalleRex.PrimeLogControl
 			int intRunningTotal = 0;
             int intZero = 0;
 			int intCountEnd = 10;
+			communication.CommandAdd.Slave = a_intSlave;
 			//
 			// First thing to do is set the progress bar maximum...
 			//
@@ -452,6 +453,7 @@ namespace DalleRex.PrimeLogControl
 				}
 				else
 				{
+					communication.CommandAdd.Slave = 0;
                     return enComms.COMMS_AUTOZERO_ERR;
 				}
 			}
@@ -477,6 +479,7 @@ namespace DalleRex.PrimeLogControl
 			{
 				blnReturn = enComms.COMMS_ABORTED;
 			}
+			communication.CommandAdd.Slave = 0;
 			//
 			// Return
 			//
@@ -505,6 +508,7 @@ namespace DalleRex.PrimeLogControl
 					return enComms.COMMS_COMMS_ERR;
 				}
 			}
+			communication.CommandAdd.Slave = a_intSlave;
 			//
 			// Loop through the cvrs and stop logging on each one
 			//
@@ -523,6 +527,7 @@ namespace DalleRex.PrimeLogControl
 				{
 					if ((blnReturn = StopEvent(intCount,  objEventTrigger)) != enComms.COMMS_NO_ERR)
 					{
+						communication.CommandAdd.Slave = 0;
 						return blnReturn;
 					}
 				}
@@ -534,6 +539,7 @@ namespace DalleRex.PrimeLogControl
 			{
 				if ((blnReturn = StopOutput(intCount,  objOutputTrigger)) != enComms.COMMS_NO_ERR)
 				{
+					communication.CommandAdd.Slave = 0;
 					return blnReturn;
 				}
 			}
@@ -608,6 +614,7 @@ namespace DalleRex.PrimeLogControl
 					}
 				}
 			}
+			communication.CommandAdd.Slave = 0;
 			//
 			// If we're at the end then disconneect
 			//

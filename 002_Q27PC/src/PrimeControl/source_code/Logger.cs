@@ -203,7 +203,7 @@ namespace DalleRex.PrimeLogControl
 								LoggChannel[channum].CalValue(uiResult, 
 																false,
                                                                 false,
-																(eCVRNumber)cmdCVR.List[4]);
+																(eCVRNumber)cmdCVR.List[5]);
 						}
 					}
 				}
@@ -591,6 +591,10 @@ namespace DalleRex.PrimeLogControl
 									communication.Modem.LineHandle = m_objModemPortSettings.CurrentLine.hLine;
 								}
 						
+								communication.Modem.Dialling -= new Valmebex.ModemComms.Tapi.DiallingEventHandler(tapi_Dialling);
+								communication.Modem.ModemIdle -= new Valmebex.ModemComms.Tapi.IdleEventHandler(tapi_Idle);
+								communication.Modem.ModemConnected -= new Valmebex.ModemComms.Tapi.ConnectEventHandler(tapi_Connected);
+								communication.Modem.ModemDisconnected -= new Valmebex.ModemComms.Tapi.DisconnectEventHandler(tapi_Disconnected);
 								communication.Modem.Dialling += new Valmebex.ModemComms.Tapi.DiallingEventHandler(tapi_Dialling);
 								communication.Modem.ModemIdle += new Valmebex.ModemComms.Tapi.IdleEventHandler(tapi_Idle);
 								communication.Modem.ModemConnected += new Valmebex.ModemComms.Tapi.ConnectEventHandler(tapi_Connected);

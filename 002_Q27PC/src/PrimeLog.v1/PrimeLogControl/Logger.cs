@@ -150,7 +150,7 @@ namespace DalleRex.PrimeLogControl
 					// Don't bother unpacking if the trigger is off
 					if (cmdEvent.EventTrigger != (byte)enEventTrigger.EVENT_TRIGGER_OFF)
 					{
-						int Index = PLUtility.Instance.CVRToChannel(cmdEvent.CVR) + intSlave * 2;
+						int Index = PLUtility.Instance.CVRToChannel(cmdEvent.CVR) + intSlave * 3;
 						Channel objChan = LoggChannel[Index];
 
 						int intType = PLUtility.Instance.CVRToFuncType(cmdEvent.CVR);

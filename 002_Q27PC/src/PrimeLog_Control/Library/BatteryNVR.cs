@@ -121,7 +121,7 @@ namespace DalleRex.PrimeLogControl
 					break;
 
 				case 3: //auxiliary battery
-					m_fltBattery = 3.0f*(m_intAux9V - a_lngBatteryLevel)/(m_intAux9V - m_intAux6V);
+					m_fltBattery = 9.0f - 3.0f*(m_intAux9V - a_lngBatteryLevel)/(m_intAux9V - m_intAux6V);
 					if(m_fltBattery < 0.0f)
 						m_fltBattery = 0.0f;
 					break;

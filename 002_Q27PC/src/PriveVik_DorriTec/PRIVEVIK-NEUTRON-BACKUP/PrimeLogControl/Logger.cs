@@ -390,6 +390,11 @@ namespace DalleRex.PrimeLogControl
 			get { return m_enModemType; } 
 			set { m_enModemType = value; }
 		}
+		public BatteryLevel BatteryLevel
+		{
+			get { return m_objBatteryLevel; }
+			set { m_objBatteryLevel = value; }
+		}
 		public string ThisPhoneNumber									
 		{ 
 			get { return m_strThisPhoneNumber; } 

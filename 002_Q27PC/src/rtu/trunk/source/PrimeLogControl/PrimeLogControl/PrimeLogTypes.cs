@@ -267,7 +267,6 @@ namespace DalleRex.PrimeLogControl
     {
         Sync_Never,
         Sync_Always,
-        Sync_MoreThan,
-        SYNCHRONISE_CLOCKS = Sync_Always
+        Sync_MoreThan
     }
 }
