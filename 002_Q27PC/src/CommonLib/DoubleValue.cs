@@ -9,17 +9,27 @@ namespace DalleRex.CommonLib
 	/// </summary>
 	public class DoubleValue : Form
 	{
-		private readonly Label m_lblPrompt = new Label { Location = new Point(12, 12), Size = new Size(276, 20) };
-		private readonly TextBox m_txtValue = new TextBox { Location = new Point(12, 38), Size = new Size(276, 20) };
+		private readonly Label m_lblPrompt = new Label();
+		private readonly TextBox m_txtValue = new TextBox();
 
 		public DoubleValue()
 		{
+			m_lblPrompt.Location = new Point(12, 12);
+			m_lblPrompt.Size = new Size(276, 20);
+			m_txtValue.Location = new Point(12, 38);
+			m_txtValue.Size = new Size(276, 20);
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			StartPosition = FormStartPosition.CenterScreen;
 			ClientSize = new Size(300, 100);
 			MinimizeBox = MaximizeBox = false;
-			Button btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(122, 66) };
-			Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(208, 66) };
+			Button btnOK = new Button();
+			btnOK.Text = "OK";
+			btnOK.DialogResult = DialogResult.OK;
+			btnOK.Location = new Point(122, 66);
+			Button btnCancel = new Button();
+			btnCancel.Text = "Cancel";
+			btnCancel.DialogResult = DialogResult.Cancel;
+			btnCancel.Location = new Point(208, 66);
 			Controls.AddRange(new Control[] { m_lblPrompt, m_txtValue, btnOK, btnCancel });
 			AcceptButton = btnOK;
 			CancelButton = btnCancel;

@@ -28,12 +28,19 @@ namespace DalleRex.CommonLib
 				objForm.StartPosition = FormStartPosition.CenterScreen;
 				objForm.ClientSize = new Size(360, 120);
 				objForm.MinimizeBox = objForm.MaximizeBox = false;
-				objForm.Controls.Add(new Label { Text = a_strText, Location = new Point(12, 12), Size = new Size(336, 60) });
+				Label objLabel = new Label();
+				objLabel.Text = a_strText;
+				objLabel.Location = new Point(12, 12);
+				objLabel.Size = new Size(336, 60);
+				objForm.Controls.Add(objLabel);
 
 				DialogResult[] enResults = Results(a_enButtons);
 				for (int i = 0; i < enResults.Length; i++)
 				{
-					Button objButton = new Button { Text = enResults[i].ToString(), DialogResult = enResults[i], Size = new Size(80, 26) };
+					Button objButton = new Button();
+					objButton.Text = enResults[i].ToString();
+					objButton.DialogResult = enResults[i];
+					objButton.Size = new Size(80, 26);
 					objButton.Location = new Point(objForm.ClientSize.Width - (enResults.Length - i) * 90, 84);
 					objForm.Controls.Add(objButton);
 					if (i == (int)a_enDefaultButton / 0x100)

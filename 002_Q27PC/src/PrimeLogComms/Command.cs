@@ -104,7 +104,11 @@ namespace DalleRex.PrimeLogComms
 		protected void SetText(int a_intOffset, int a_intLength, string a_strValue)
 		{
 			Array.Clear(m_bytData, a_intOffset, a_intLength);
-			byte[] bytText = Encoding.ASCII.GetBytes(a_strValue ?? "");
+			if (a_strValue == null)
+			{
+				a_strValue = "";
+			}
+			byte[] bytText = Encoding.ASCII.GetBytes(a_strValue);
 			Array.Copy(bytText, 0, m_bytData, a_intOffset, Math.Min(bytText.Length, a_intLength));
 		}
 		#endregion

@@ -160,9 +160,21 @@ namespace DalleRex.PrimeLogComms
 		{
 		}
 
-		public ulong EventPosition { get; set; }
+		private ulong m_ulEventPosition;
 
-		public byte NumEvents { get; set; }
+		public ulong EventPosition
+		{
+			get { return m_ulEventPosition; }
+			set { m_ulEventPosition = value; }
+		}
+
+		private byte m_bytNumEvents;
+
+		public byte NumEvents
+		{
+			get { return m_bytNumEvents; }
+			set { m_bytNumEvents = value; }
+		}
 
 		public byte[] EventData
 		{

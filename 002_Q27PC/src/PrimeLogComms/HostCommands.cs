@@ -49,7 +49,13 @@ namespace DalleRex.PrimeLogComms
 			Index = a_enIndex;
 		}
 
-		public enHostBlock Index { get; set; }
+		private enHostBlock m_enIndex;
+
+		public enHostBlock Index
+		{
+			get { return m_enIndex; }
+			set { m_enIndex = value; }
+		}
 
 		public static IEnumerable<enHostBlock> AnalogueChannelIndices
 		{
@@ -238,7 +244,9 @@ namespace DalleRex.PrimeLogComms
 				DigitalChannel[] objChannels = new DigitalChannel[Data.Length / 5];
 				for (int i = 0; i < objChannels.Length; i++)
 				{
-					objChannels[i] = new DigitalChannel { Sensor = Data[i * 5], Calib = GetSingle(i * 5 + 1) };
+					objChannels[i] = new DigitalChannel();
+					objChannels[i].Sensor = Data[i * 5];
+					objChannels[i].Calib = GetSingle(i * 5 + 1);
 				}
 				return objChannels;
 			}
@@ -274,7 +282,13 @@ namespace DalleRex.PrimeLogComms
 		/// <summary>
 		/// The number of old-format blocks asked for.
 		/// </summary>
-		public int BlockNumber { get; set; }
+		private int m_intBlockNumber;
+
+		public int BlockNumber
+		{
+			get { return m_intBlockNumber; }
+			set { m_intBlockNumber = value; }
+		}
 
 		public AnalogueChannel[] Analogue
 		{

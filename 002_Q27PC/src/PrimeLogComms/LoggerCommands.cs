@@ -103,9 +103,21 @@ namespace DalleRex.PrimeLogComms
 		{
 		}
 
-		public uint Address { get; set; }
+		private uint m_uintAddress;
 
-		public byte Length { get; set; }
+		public uint Address
+		{
+			get { return m_uintAddress; }
+			set { m_uintAddress = value; }
+		}
+
+		private byte m_bytLength;
+
+		public byte Length
+		{
+			get { return m_bytLength; }
+			set { m_bytLength = value; }
+		}
 
 		/// <summary>
 		/// Prepares the write of the update flag at an address.

@@ -186,15 +186,45 @@ namespace DalleRex.PrimeLogComms
 		{
 		}
 
-		public byte CVR { get; set; }
+		private byte m_bytCVR;
 
-		public uint Position { get; set; }
+		public byte CVR
+		{
+			get { return m_bytCVR; }
+			set { m_bytCVR = value; }
+		}
 
-		public byte ValueSize { get; set; }
+		private uint m_uintPosition;
 
-		public byte NumValues { get; set; }
+		public uint Position
+		{
+			get { return m_uintPosition; }
+			set { m_uintPosition = value; }
+		}
 
-		public uint DtTm { get; private set; }
+		private byte m_bytValueSize;
+
+		public byte ValueSize
+		{
+			get { return m_bytValueSize; }
+			set { m_bytValueSize = value; }
+		}
+
+		private byte m_bytNumValues;
+
+		public byte NumValues
+		{
+			get { return m_bytNumValues; }
+			set { m_bytNumValues = value; }
+		}
+
+		private uint m_uintDtTm;
+
+		public uint DtTm
+		{
+			get { return m_uintDtTm; }
+			private set { m_uintDtTm = value; }
+		}
 
 		internal override byte[] ReadRequest()
 		{
@@ -220,9 +250,21 @@ namespace DalleRex.PrimeLogComms
 	/// </summary>
 	public class CmdReadLogData
 	{
-		public uint StartPos { get; set; }
+		private uint m_uintStartPos;
 
-		public uint ValuesToRead { get; set; }
+		public uint StartPos
+		{
+			get { return m_uintStartPos; }
+			set { m_uintStartPos = value; }
+		}
+
+		private uint m_uintValuesToRead;
+
+		public uint ValuesToRead
+		{
+			get { return m_uintValuesToRead; }
+			set { m_uintValuesToRead = value; }
+		}
 	}
 
 	/// <summary>

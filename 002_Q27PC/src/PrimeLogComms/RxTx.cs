@@ -9,11 +9,29 @@ namespace DalleRex.PrimeLogComms
 	/// </summary>
 	public class CommandAddress
 	{
-		public int Slave { get; set; }
+		private int m_intSlave;
 
-		public byte Zero { get; set; }
+		public int Slave
+		{
+			get { return m_intSlave; }
+			set { m_intSlave = value; }
+		}
 
-		public byte One { get; set; }
+		private byte m_bytZero;
+
+		public byte Zero
+		{
+			get { return m_bytZero; }
+			set { m_bytZero = value; }
+		}
+
+		private byte m_bytOne;
+
+		public byte One
+		{
+			get { return m_bytOne; }
+			set { m_bytOne = value; }
+		}
 
 		internal byte Address
 		{

@@ -11,9 +11,21 @@ namespace DalleRex.PrimeLogComms
 		{
 		}
 
-		public int Address { get; set; }
+		private int m_intAddress;
 
-		public int Length { get; set; }
+		public int Address
+		{
+			get { return m_intAddress; }
+			set { m_intAddress = value; }
+		}
+
+		private int m_intLength;
+
+		public int Length
+		{
+			get { return m_intLength; }
+			set { m_intLength = value; }
+		}
 
 		/// <summary>
 		/// Forgets the last read.
@@ -56,9 +68,21 @@ namespace DalleRex.PrimeLogComms
 			get { return m_bytList; }
 		}
 
-		public byte SetCVR { get; set; }
+		private byte m_bytSetCVR;
 
-		public uint SetValue { get; set; }
+		public byte SetCVR
+		{
+			get { return m_bytSetCVR; }
+			set { m_bytSetCVR = value; }
+		}
+
+		private uint m_uintSetValue;
+
+		public uint SetValue
+		{
+			get { return m_uintSetValue; }
+			set { m_uintSetValue = value; }
+		}
 
 		public void Init(params byte[] a_bytCVRs)
 		{

@@ -154,7 +154,14 @@ namespace DalleRex.PrimeLogControl
 
 		private sCVRFunction FindCVR(int a_intCVR)
 		{
-			return Array.Find(m_objCVRFunctions, p => p.CVR == a_intCVR);
+			foreach (sCVRFunction objFunction in m_objCVRFunctions)
+			{
+				if (objFunction.CVR == a_intCVR)
+				{
+					return objFunction;
+				}
+			}
+			return null;
 		}
 		#endregion
 
@@ -172,7 +179,14 @@ namespace DalleRex.PrimeLogControl
 		/// </summary>
 		public int SensorNumberToIndex(int a_intSensorNumber, bool a_blnAnalogue)
 		{
-			return Array.FindIndex(m_objAnalogueSensors, p => p.SensorNumber == a_intSensorNumber);
+			for (int i = 0; i < m_objAnalogueSensors.Length; i++)
+			{
+				if (m_objAnalogueSensors[i].SensorNumber == a_intSensorNumber)
+				{
+					return i;
+				}
+			}
+			return -1;
 		}
 
 		/// <summary>
@@ -202,7 +216,14 @@ namespace DalleRex.PrimeLogControl
 
 		public sFlowMeter FlowMeterUsingSensorNumber(short a_shtSensorNumber)
 		{
-			return Array.Find(m_objFlowMeters, p => p.SensorNumber == a_shtSensorNumber);
+			foreach (sFlowMeter objMeter in m_objFlowMeters)
+			{
+				if (objMeter.SensorNumber == a_shtSensorNumber)
+				{
+					return objMeter;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>
@@ -235,13 +256,26 @@ namespace DalleRex.PrimeLogControl
 		/// </summary>
 		public string OptsToLoggerType(uint a_uintOptions)
 		{
-			sLoggerType objType = Array.Find(m_objLoggerTypes, p => p.LoggerType == a_uintOptions);
-			return objType == null ? "" : objType.LoggerDescription;
+			foreach (sLoggerType objType in m_objLoggerTypes)
+			{
+				if (objType.LoggerType == a_uintOptions)
+				{
+					return objType.LoggerDescription;
+				}
+			}
+			return "";
 		}
 
 		public int LoggerStringToIndex(string a_strLoggerType)
 		{
-			return Array.FindIndex(m_objLoggerTypes, p => p.LoggerDescription == a_strLoggerType);
+			for (int i = 0; i < m_objLoggerTypes.Length; i++)
+			{
+				if (m_objLoggerTypes[i].LoggerDescription == a_strLoggerType)
+				{
+					return i;
+				}
+			}
+			return -1;
 		}
 
 		public string IndexToLoggerString(int a_intIndex)
