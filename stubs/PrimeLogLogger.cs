@@ -297,9 +297,14 @@ namespace PrimeLogStandIn
             int sent = 0;
             uint capacity = board.EventCapacity;
             uint current = capacity == 0 ? 0 : (uint)(board.Events.Count % capacity);
-            while (sent < count && capacity > 0 && position != current && Written(board.Events.Count, capacity, position) >= 0)
+            while (sent < count && capacity > 0 && position != current)
             {
-                records.AddRange(board.Events[(int)Written(board.Events.Count, capacity, position)]);
+                long record = Written(board.Events.Count, capacity, position);
+                if (record < 0)
+                {
+                    break;
+                }
+                records.AddRange(board.Events[(int)record]);
                 position = (position + 1) % capacity;
                 sent++;
             }
@@ -377,9 +382,14 @@ namespace PrimeLogStandIn
             long first = Written(function.Values.Count, capacity, position);
             List<byte> values = new List<byte>();
             int count = 0;
-            while (count < p[6] && Written(function.Values.Count, capacity, position + (uint)count) >= 0)
+            while (count < p[6])
             {
-                values.AddRange(BitConverter.GetBytes(function.Values[(int)Written(function.Values.Count, capacity, position + (uint)count)]).Take(size));
+                long value = Written(function.Values.Count, capacity, position + (uint)count);
+                if (value < 0)
+                {
+                    break;
+                }
+                values.AddRange(BitConverter.GetBytes(function.Values[(int)value]).Take(size));
                 count++;
             }
             List<byte> reply = new List<byte> { (byte)count };

@@ -279,11 +279,11 @@ namespace DalleRex.PrimeLogComms
 		{
 		}
 
+		private int m_intBlockNumber;
+
 		/// <summary>
 		/// The number of old-format blocks asked for.
 		/// </summary>
-		private int m_intBlockNumber;
-
 		public int BlockNumber
 		{
 			get { return m_intBlockNumber; }
