@@ -59,6 +59,10 @@ namespace PrimeLog.Tests
             Assert.True(read.Parse("dFRD=LOG.TXT,19\r\nfirst line\r\n$0\r\nlast", out error));
             Assert.Equal(19u, read.FileSize.Value);
             Assert.Equal(new[] { "first line", "", "last" }, read.Lines);
+
+            RetrieveSMSData sms = new RetrieveSMSData(ChannelIndex.FromString("A"), "#", "d");
+            Assert.True(sms.Parse("dRSD=A,01/02/27,08:15:00,S", out error));
+            Assert.False(sms.SendToHost.Value);
         }
 
         [Fact]

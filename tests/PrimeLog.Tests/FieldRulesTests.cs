@@ -37,6 +37,10 @@ namespace PrimeLog.Tests
             name.SiteName.LockStatus = FieldLockStatus.Frozen;
             Assert.True(name.Parse("dNAME=Again"));
             Assert.Equal("By logger", name.SiteName.Value);
+
+            EventConfiguration events = new EventConfiguration(ChannelIndex.FromString("A"));
+            events.EventType.OriginalValue = EventDataBlockTypes.Overflow;
+            Assert.Equal(EventDataBlockTypes.Overflow, events.EventType.Value);
         }
 
         [Fact]
@@ -53,8 +57,10 @@ namespace PrimeLog.Tests
             log.CyclicLogging = false;
             Assert.Equal(new DateTime(2027, 6, 30, 17, 45, 0), log.LoggingEnd);
             Assert.Equal(2048u, log.MinBytesBeforePurge.Value);
-            Assert.True(log.Parse("dLOG=01/02/27,08:15,31/12/99,23:59,0"));
+            Assert.True(log.Parse("dLOG=01/02/27,08:15,31/12/99,23:59,1048576"));
             Assert.True(log.CyclicLogging);
+            Assert.True(log.Parse("dLOG=01/02/27,08:15,31/12/99,23:59,0"));
+            Assert.False(log.CyclicLogging);
         }
 
         [Fact]
@@ -63,6 +69,8 @@ namespace PrimeLog.Tests
             ModemPowerSchedule schedule = new ModemPowerSchedule("#", "d");
             schedule.IsFTPEnabled.Value = true;
             Assert.Equal(TimeInterval.TEN_MIN, schedule.DefaultFTPPollRate.Value);
+            schedule.IsFTPEnabled.Value = null;
+            Assert.Equal(TimeInterval.OFF, schedule.DefaultFTPPollRate.Value);
             schedule.IsFTPEnabled.Value = false;
             Assert.Equal(TimeInterval.OFF, schedule.DefaultFTPPollRate.Value);
             Assert.True(schedule.Parse("dMPS=1,0,08:00,09:30,0111110,17,20:00,20:30,1111111,18,00:00,00:00,0000000,13,1"));

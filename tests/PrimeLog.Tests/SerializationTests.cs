@@ -55,7 +55,7 @@ namespace PrimeLog.Tests
         public void PackageSavesLoadsAndDecodes()
         {
             byte[] content = Enumerable.Range(0, 300).Select(i => (byte)(i * 7)).ToArray();
-            XMLBinaryPackage package = new XMLBinaryPackage { PackageInformation = new SiteInfo { PackageVersion = new XMLBinaryPackageVersion("1.2.3.4"), MaxChannels = 6, Site = "Weir 3" } };
+            XMLBinaryPackage package = new XMLBinaryPackage { PackageInformation = new SiteInfo { PackageVersion = new XMLBinaryPackageVersion { Major = 1, Minor = 2, Build = 3, Revision = 4 }, MaxChannels = 6, Site = "Weir 3" } };
             Assert.True(package.SetContent(content));
 
             string directory = Path.Combine(Path.GetTempPath(), "pbp-" + Guid.NewGuid().ToString("N"));
@@ -66,7 +66,7 @@ namespace PrimeLog.Tests
                 Assert.Equal(content, loaded.GetDecodedContent());
                 Assert.Equal(300, loaded.Size);
                 Assert.Equal(6, loaded.PackageInformation.MaxChannels);
-                Assert.Equal(3, loaded.PackageInformation.PackageVersion.Build);
+                Assert.Equal("1.2.3.4", loaded.PackageInformation.PackageVersion.ToString());
                 Assert.Equal("Weir 3", ((SiteInfo)loaded.PackageInformation).Site);
 
                 MemoryStream stream = new MemoryStream();

@@ -54,7 +54,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             set
             {
                 this.m_DeadbandMin = value;
-                this.NotifyPropertyChanged("DeadBandMin");
+                this.NotifyPropertyChanged("DeadbandMin");
             }
         }
         public float DeadbandMax
@@ -66,7 +66,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             set
             {
                 this.m_DeadbandMax = value;
-                this.NotifyPropertyChanged("DeadBandMax");
+                this.NotifyPropertyChanged("DeadbandMax");
             }
         }
         public float DeadbandValue

@@ -78,7 +78,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
                 error = new InvalidFormatErrorReport(strCommand, this);
                 return false;
             }
-            return true;
+            return !(error is InvalidParameterErrorReport);
         }
         private CommandFormatErrorReport ParseLines(string[] lines, string fullCommand)
         {

@@ -51,7 +51,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             {
                 String fieldString = strField;
                 Value = "H".Equals(fieldString);
-                if ("H".Equals(fieldString))
+                if ("H".Equals(fieldString) || "S".Equals(fieldString))
                     return true;
                 else
                     return false;

@@ -21,7 +21,7 @@ namespace Valmebex.Logger.DeltaSeries.Fields
         public new EventDataBlockTypes OriginalValue
         {
             get { return (EventDataBlockTypes)base.OriginalValue; }
-            set { base.Value = (Byte)OriginalValue; }
+            set { base.Value = (Byte)value; }
         }
     }
 }

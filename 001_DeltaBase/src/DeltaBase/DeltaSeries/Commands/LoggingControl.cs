@@ -71,7 +71,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             {
                 if ((EndTime.Value.Hour == 23)
                     && (EndTime.Value.Minute == 59)
-                    && (MinBytesBeforePurge.Value == 0))
+                    && (MinBytesBeforePurge.Value != 0))
                 {
                     m_CyclicLogging = true;
                 }
@@ -172,6 +172,8 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 
             StartDate.ValueChanged += new Field<DateTime>.ValueChangedDelegate(Date_ValueChanged);
             EndDate.ValueChanged += new Field<DateTime>.ValueChangedDelegate(Date_ValueChanged);
+            StartTime.ValueChanged += new Field<DateTime>.ValueChangedDelegate(Date_ValueChanged);
+            EndTime.ValueChanged += new Field<DateTime>.ValueChangedDelegate(Date_ValueChanged);
         }
 
         void Date_ValueChanged(object sender, ValueChangedEventsArgs<DateTime> e)

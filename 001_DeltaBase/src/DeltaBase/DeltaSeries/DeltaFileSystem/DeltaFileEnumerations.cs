@@ -8,7 +8,7 @@ namespace Valmebex.Logger.DeltaSeries.Enumerations
         Hidden = 0x02,
         System = 0x04,
         Volume_Label = 0x08,
-        Directory = 10,
-        Archive = 20
+        Directory = 0x10,
+        Archive = 0x20
     }
 }

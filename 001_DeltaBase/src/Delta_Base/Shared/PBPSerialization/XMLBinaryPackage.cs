@@ -21,6 +21,7 @@ namespace Valmebex.Utilities
         const string VERSION_TAG = "PackageVersion";
         const string SIZE_TAG = "Size";
         const string MAXCHANNELS_TAG = "MaxChannels";
+        static readonly Dictionary<string, XmlSerializer> s_Serializers = new Dictionary<string, XmlSerializer>();
         #endregion Private Members
 
         #region Public Members
@@ -167,8 +168,17 @@ namespace Valmebex.Utilities
             foreach (var assembly in assemblies)
                 additonalTypes.AddRange(assembly.GetTypes().Where(t => { return typeof(XMLBinaryPackageInfo).IsAssignableFrom(t); }));
 
-            var serializer = new XmlSerializer(typeof(XMLBinaryPackage), additonalTypes.ToArray());
-            return serializer;
+            string key = string.Join(";", additonalTypes.Select(t => t.AssemblyQualifiedName));
+            lock (s_Serializers)
+            {
+                XmlSerializer serializer;
+                if (!s_Serializers.TryGetValue(key, out serializer))
+                {
+                    serializer = new XmlSerializer(typeof(XMLBinaryPackage), additonalTypes.ToArray());
+                    s_Serializers[key] = serializer;
+                }
+                return serializer;
+            }
         }
         #endregion Private Methods
     }

@@ -47,7 +47,11 @@ namespace Valmebex.Utilities
         /// </summary>
         public override string ToString()
         {
-            return m_SourceVersion.ToString();
+            if (Build < 0)
+                return new Version(Major, Minor).ToString();
+            if (Revision < 0)
+                return new Version(Major, Minor, Build).ToString();
+            return new Version(Major, Minor, Build, Revision).ToString();
         }
         /// <summary>
         /// Parses a string to set this object.

@@ -170,7 +170,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 
 		void IsFTPEnabled_ValueChanged(object sender, ValueChangedEventsArgs<bool?> e)
 		{
-			if (e.NewValue.Value == true)
+			if (e.NewValue == true)
 			{
 				DefaultFTPPollRate.Value = TimeInterval.TEN_MIN;
 			}
@@ -178,7 +178,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 			{
 				DefaultFTPPollRate.Value = TimeInterval.OFF;
 			}
-			IsBatchModeEnabled.Value = new bool?(!e.NewValue.Value);
+			IsBatchModeEnabled.Value = !e.NewValue;
 		}
 		
 	}
