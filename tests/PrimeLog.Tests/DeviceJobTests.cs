@@ -135,6 +135,14 @@ namespace PrimeLog.Tests
             board1.cvr = 12;
             board1.HighThreshold = 30f;
             board1.Output = -1;
+            device.Boards[1].LoggingFunctions[1] = new StandInLoggingFunction { Config = new DataLogging { CVR = 1, MeasureInt = 19 }.Data };
+            device.Boards[1].LoggingFunctions[1].Values.Add(7);
+            using (DialogAnswerer answerer = new DialogAnswerer(DialogResult.No))
+            {
+                Assert.Equal(enComms.COMMS_ABORTED, logger.Program());
+                Assert.Contains("not been read back", answerer.Texts.Single());
+            }
+            device.Boards[1].LoggingFunctions.Clear();
             Assert.Equal(enComms.COMMS_NO_ERR, logger.Program());
 
             Assert.InRange((int)(device.Clock - Julian.GetCurTimeLoggerFormat(0)), -2, 2);
@@ -178,8 +186,16 @@ namespace PrimeLog.Tests
             weir.m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].MeasurementInterval = 16;
             weir.m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].LoggingMode = enLogFuncMode.LOG_STOPWHENFULL;
             weir.m_objLoggerData[(int)enLogFuncType.FUNC_TOTAL].MeasurementInterval = 19;
+            LoggerData peak = logger.LoggChannel[(int)enChanNum.CHANNEL_DIG2A].m_objLoggerData[(int)enLogFuncType.FUNC_MAXIMUM];
+            peak.MeasurementInterval = 16;
+            peak.LoggingMode = enLogFuncMode.LOG_STOPWHENFULL;
             Assert.Equal(enComms.COMMS_NO_ERR, logger.Program());
             uint first = device.Clock - 3 * 900;
+            uint[] peakTimes = Enumerable.Range(0, 3).Select(i => (uint)Julian.LoggerTimeToJulian(first) + (uint)i * 900).ToArray();
+            StandInLoggingFunction peaks = device.Boards[1].LoggingFunctions[4];
+            peaks.Values.AddRange(peakTimes.Select(t => (t % 86400 / 60 + 1) << 16 | 10));
+            peaks.FirstValueTime = first;
+            peaks.IntervalSeconds = 900;
             uint hour = device.Clock - device.Clock % 3600 - 3600;
             StandInLoggingFunction head = device.Boards[1].LoggingFunctions[12];
             head.Values.AddRange(new uint[] { 1000, 1000, 1000, 1000, 1000, 1000 });
@@ -223,6 +239,7 @@ namespace PrimeLog.Tests
             Assert.Equal(new byte[] { 18, 19, 20 }, device.Boards[0].LoggingFunctions.Keys.Where(p => p >= 18));
 
             Assert.Equal(new[] { 25.0, 30.0, 35.0, 40.0 }, reader.LoggChannel[3].m_objLoggerData[(int)enLogFuncType.FUNC_TOTAL].Data.Cast<double>());
+            Assert.Equal(peakTimes.Select(t => t - t % 60 + 60), reader.LoggChannel[3].m_objLoggerData[(int)enLogFuncType.FUNC_MAXIMUM].TimeData.Cast<uint>());
             LoggerData total = reader.LoggChannel[5].m_objLoggerData[(int)enLogFuncType.FUNC_TOTAL];
             double flow = new RectangularWeir(1f, 1f, 2.5f, 0f).CalAppValue(1000 / 100.0 * reader.LoggChannel[5].AnaSensor.Sensor.Range / 1000);
             Assert.Equal(5 * flow, (double)total.Data[0], 3);
@@ -233,6 +250,13 @@ namespace PrimeLog.Tests
             Assert.Equal(TimeSpan.FromMinutes(15), exported.DataInterval);
             Assert.Equal(Julian.JulianToDateTime(Julian.LoggerTimeToJulian(first)), exported.StartTime);
             Assert.Equal(readings.Data.Cast<double>(), exported.Readings.Cast<double>());
+
+            device.Boards[0].EventCapacity = 40;
+            device.Boards[0].OldestEvent = 0;
+            device.Boards[0].Events = Enumerable.Range(0, 30).Select(i => BitConverter.GetBytes(first + (uint)i).Concat(new byte[] { 6 | (1 << 3), 16, 0, 0 }).ToArray()).ToList();
+            reader.ProgressBarUpdate += (s, e) => reader.AbortClicked = reader.AbortClicked || e.ProgressValue == "Reading Event Log";
+            Assert.Equal(enComms.COMMS_ABORTED, reader.ReadBack(false, true, true));
+            Assert.Single(reader.EventLog.EventLogEntries.Cast<EventLogEntry>(), p => p.EventType == EventType.CHANGE_OF_STATE_EVNT);
         }
 
         [Fact]
@@ -245,6 +269,7 @@ namespace PrimeLog.Tests
             device.Boards[0].CurrentValues[2] = 30;
             device.Boards[0].CurrentValues[8] = 30;
             device.Boards[0].AnalogReadings = new List<int> { 990, 1010 };
+            device.Boards[1].AnalogReadings = new List<int> { -300 };
             FlowMeter meter = (FlowMeter)logger.LoggChannel[0].DigSensor.Application;
             meter.FCAL = 2f;
             meter.SamplePeriod = 10;
@@ -257,12 +282,12 @@ namespace PrimeLog.Tests
             Assert.Equal(6.0, logger.LoggChannel[0].CurrentValue);
             Assert.Equal(60.0, logger.LoggChannel[1].CurrentValue);
             Assert.Equal(10 * logger.LoggChannel[2].AnaSensor.Sensor.Range, logger.LoggChannel[2].CurrentValue, 3);
+            Assert.Equal(logger.LoggChannel[5].CalPressureValue(-300, true, true), logger.LoggChannel[5].CurrentValue, 3);
             int zero = 0;
             Assert.Equal(enComms.COMMS_NO_ERR, logger.ReadAutoZero(0, ref zero));
             Assert.Equal(1000, zero);
-            device.Boards[1].AnalogReadings = new List<int> { 300 };
             Assert.Equal(enComms.COMMS_NO_ERR, logger.ReadAutoZero(1, ref zero));
-            Assert.Equal(300, zero);
+            Assert.Equal(-300, zero);
             logger.Disconnect();
 
             device.Boards[0].AnalogReadings = new List<int> { 40, 60 };
@@ -300,10 +325,11 @@ namespace PrimeLog.Tests
             Logger logger = new Logger(new SerialPortSettings { PortName = "COM25" });
             Assert.True(logger.CheckSerialNumber(8812));
             Assert.False(logger.CheckSerialNumber(8813));
-            logger.Disconnect();
+            Assert.Equal(enComms.COMMS_NO_ERR, logger.FactoryReset());
+            Assert.Equal(1, device.FactoryResets);
 
             Assert.Equal(enComms.COMMS_NO_ERR, new Logger(new SerialPortSettings { PortName = "COM25" }).FactoryReset());
-            Assert.Equal(1, device.FactoryResets);
+            Assert.Equal(2, device.FactoryResets);
             Assert.Equal(0, device.HostBlocks[0][0]);
             Assert.Equal(enComms.COMMS_CONNECT_ERR, new Logger(new SerialPortSettings { PortName = "COM26" }).FactoryReset());
         }

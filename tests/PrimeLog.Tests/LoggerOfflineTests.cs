@@ -116,6 +116,13 @@ namespace PrimeLog.Tests
             Assert.InRange(analogue.UnCalValue(analogue.CalValue(4000u, true, true, eCVRNumber.cvr12), true, true, eCVRNumber.cvr12), 3999, 4001);
             ((TransducerSensor)analogue.AnaSensor.Sensor).NonLinear = 1000f;
             Assert.Equal((-20 - 0.46875) / 100 * range + 1.5, logger.CalibrateValue(analogue, 12, 0xFFEC), 3);
+            analogue.AnaSensor.SetSensor((int)enAnaSens.CURRENT_20MA);
+            Assert.Equal(400f, analogue.AnaSensor.Sensor.Offset);
+            analogue.AnaSensor.SetSensor((int)enAnaSens.CURRENT_10MA);
+            Assert.Equal(0f, analogue.AnaSensor.Sensor.Offset);
+            AnalogueSensor flowSensor = new AnalogueSensor((int)enAnaSens.PRES_10BAR);
+            flowSensor.SetApplication(enAnaApp.APP_FLOW);
+            Assert.Equal(flowSensor.Sensor.CalPressureValue(4000u, true, true), flowSensor.CalAnalogueValue(4000u, true, true), 3);
             VoltageSensor volts = new VoltageSensor(1f, 10f, 0f, 16, 1000, 0);
             Assert.Equal(500, volts.UnCalPressureValue(volts.CalPressureValue(500, true, false), true, false));
 
@@ -182,6 +189,8 @@ namespace PrimeLog.Tests
             Assert.Equal(2, log.FindEntries((int)EventType.CHANGE_OF_STATE_EVNT, 16, start, start + 100, ref found));
             Assert.Equal(new[] { 1, 0 }, found.Select(p => p.EventState));
             Assert.Equal(1, log.NumEntries((int)EventType.CHANGE_OF_STATE_EVNT, 17, start, start + 300));
+            Assert.Equal(1, log.NumEntries((int)EventType.CHANGE_OF_STATE_EVNT, 17, start, 0));
+            Assert.Equal(1, log.FindEntries((int)EventType.CHANGE_OF_STATE_EVNT, 17, start, 0, ref found));
         }
 
         [Fact]
@@ -270,6 +279,11 @@ namespace PrimeLog.Tests
             overflow.m_objLoggerData[3].MeasurementInterval = 16;
             overflow.DeriveValues(Events(logger, start, 16, new[] { 500, 1 }, new[] { 1000, 0 }, new[] { 1900, 1 }), overflow.m_objLoggerData[0], overflow.m_objLoggerData[3]);
             Assert.Equal(new[] { 1.0, 0.0, 1.0 }, overflow.m_objLoggerData[3].Data.Cast<double>().Skip(1));
+            foreach (CmdHostDigitalInfo.enDigApp application in new[] { CmdHostDigitalInfo.enDigApp.APP_RAINGAUGE, CmdHostDigitalInfo.enDigApp.APP_PUMP, CmdHostDigitalInfo.enDigApp.APP_OVERFLOW })
+            {
+                overflow.SetApplication((int)application);
+                Assert.Equal(16, overflow.GetLoggingFuncCVR((int)enLogFuncType.FUNC_AVERAGE));
+            }
         }
 
         [Fact]
@@ -289,6 +303,7 @@ namespace PrimeLog.Tests
             Assert.Equal(12, PLUtility.Instance.ChannelToCVR(enChanNum.CHANNEL_ANA1, enLogFuncType.FUNC_AVERAGE));
             Assert.Equal((int)enChanNum.CHANNEL_DIG1B, PLUtility.Instance.CVRToChannel(9));
             Assert.Equal((int)enLogFuncType.FUNC_MAXIMUM, PLUtility.Instance.CVRToFuncType(9));
+            Assert.All(sCVRFunction.Functions, p => Assert.Equal(p.CVR, (int)p.CVRNumber));
             Assert.Equal("Schlumberger HF", PLUtility.Instance.FlowMeterName(22));
             Assert.Equal("", PLUtility.Instance.FlowMeterName(-1));
             Assert.Equal("Log Cyclic", LoggingFunctionMode.GetDescription(enLogFuncMode.LOG_CYCLIC));

@@ -343,6 +343,7 @@ namespace DalleRex.PrimeLogControl
 				frm.ShowDialog();
 			
 				Sensors.sAnalogueSensor sensor = frm.Sensor;
+				frm.Dispose();
 
 				if( sensor != null )
 				{

@@ -404,7 +404,7 @@ namespace DalleRex.PrimeLogControl
 
 			for (uint i=0; i<a_lngReadings; i++)
 			{
-				uint	l_ulSecsSinceMidnight = (uint) (a_ulStartTime - a_ulStartTime % 86400) + (uint) ((a_pshtTimeData[i]+m_pulTimeData.Count+i)*60 + m_pulTimeData.Count+i);
+				uint	l_ulSecsSinceMidnight = (uint) (a_ulStartTime - a_ulStartTime % 86400) + (uint) (a_pshtTimeData[i]*60);
 				m_pulTimeData.Add(l_ulSecsSinceMidnight);
 				a_ulStartTime+=Convert.ToUInt32(l_intSecs);
 			}

@@ -52,7 +52,7 @@ namespace DalleRex.PrimeLogControl
 			
 			for (int intChannel = 0; intChannel <= System.Convert.ToInt32(enChanNum.CHANNEL_ANA1) ;intChannel++)
 			{
-				if(CanLog(LoggChannel[intChannel]))
+				if(CanLog(LoggChannel[intSlave * 3 + intChannel]))
 				{
 					for (int intLogType = 0; intLogType <= System.Convert.ToInt32(enLogFuncType.FUNC_TOTAL); intLogType++)
 					{
@@ -266,6 +266,8 @@ namespace DalleRex.PrimeLogControl
 			enComms blnReturn = enComms.COMMS_NO_ERR;
 			DoubleValue objDoubleValue = new DoubleValue();
 			int intZero = 0;
+			float fltMinScale = ((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).MinScale;
+			float fltFullScale = ((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).FullScale;
             
 			//
 			// Enter new sensor value
@@ -281,6 +283,8 @@ namespace DalleRex.PrimeLogControl
 			//
 			if((blnReturn = ReadAutoZero(a_objChannel.ChannelNum / 3, ref intZero)) != enComms.COMMS_NO_ERR)
 			{
+				((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).MinScale = fltMinScale;
+				((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).FullScale = fltFullScale;
 				return blnReturn;
 			}
 			double dblExpValV = a_objChannel.CalValue(intZero, false, false, eCVRNumber.cvr3);
@@ -335,6 +339,8 @@ namespace DalleRex.PrimeLogControl
 			enComms blnReturn = enComms.COMMS_NO_ERR;
 			DoubleValue objDoubleValue = new DoubleValue();
 			int intZero = 0;
+			float fltMinScale = ((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).MinScale;
+			float fltFullScale = ((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).FullScale;
 			//
 			// Enter new sensor value
 			//
@@ -349,6 +355,8 @@ namespace DalleRex.PrimeLogControl
 			//
 			if((blnReturn = ReadAutoZero(a_objChannel.ChannelNum / 3, ref intZero)) != enComms.COMMS_NO_ERR)
 			{
+				((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).MinScale = fltMinScale;
+				((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).FullScale = fltFullScale;
 				return blnReturn;
 			}
 			double dblExp1ValV = a_objChannel.CalValue(intZero, false, false, eCVRNumber.cvr3);
@@ -363,6 +371,8 @@ namespace DalleRex.PrimeLogControl
 			//
 			if((blnReturn = ReadAutoZero(a_objChannel.ChannelNum / 3, ref intZero)) != enComms.COMMS_NO_ERR)
 			{
+				((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).MinScale = fltMinScale;
+				((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).FullScale = fltFullScale;
 				return blnReturn;
 			}
 			double dblExp2ValV = a_objChannel.CalValue(intZero, false, false, eCVRNumber.cvr3);
@@ -394,6 +404,8 @@ namespace DalleRex.PrimeLogControl
 			}
 			else
 			{
+				((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).MinScale = fltMinScale;
+				((Sensors.VoltageSensor)a_objChannel.AnaSensor.Sensor).FullScale = fltFullScale;
 				blnReturn = enComms.COMMS_AUTOZERO_ERR;
 			}
 			return blnReturn;
@@ -468,7 +480,7 @@ namespace DalleRex.PrimeLogControl
 				}
 				else
 				{
-					intZero = intRunningTotal;
+					intZero = intRunningTotal / intCountEnd;
 				}
 				a_intZero = intZero;
 			}

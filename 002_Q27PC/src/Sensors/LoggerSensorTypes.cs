@@ -283,7 +283,7 @@ namespace DalleRex.PrimeLogControl.Sensors
 		public override int UnCalPressureValue( double a_dblValue, 
 			bool a_bolUseOffset, bool a_bolUseGrndLevel )
 		{
-			double dblValue = Convert.ToSingle( Math.Abs( a_dblValue ) ) ;
+			double dblValue = Convert.ToSingle( a_dblValue ) ;
 			
 			// check ground level is to be used
 			if( a_bolUseGrndLevel && GroundLevel != 0 )

@@ -76,10 +76,12 @@ namespace DalleRex.PrimeLogControl
 						}
 						else
 						{
+							communication.CommandAdd.Slave = 0;
 							return enComms.COMMS_AUTOZERO_ERR;
 						}
 						if(UpdateCommsProgress() == false)
 						{
+							communication.CommandAdd.Slave = 0;
 							return enComms.COMMS_ABORTED;
 						}
 					}	// the average reading
@@ -93,7 +95,7 @@ namespace DalleRex.PrimeLogControl
 						}
 						else
 						{
-							intAtoDCount = totCount;
+							intAtoDCount = totCount/10;
 						}
 						LoggChannel[index].CurrentValue = LoggChannel[index].CalPressureValue(intAtoDCount, true, true);
 						m_intAtoDCount = intAtoDCount;
@@ -109,6 +111,7 @@ namespace DalleRex.PrimeLogControl
 					cmdCVR.Init(cvrList);
 					if(communication.Read(cmdCVR) != 0)
 					{
+						communication.CommandAdd.Slave = 0;
 						return enComms.COMMS_RDCVR_ERR;
 					}
 
@@ -233,7 +236,7 @@ namespace DalleRex.PrimeLogControl
 			bool retAbort = false;
 			try
 			{
-				uint eventMemSize = uint.MaxValue;
+				uint[] eventMemSize = { uint.MaxValue, uint.MaxValue };
 				int numLogBoards = Channels > 3 ? 2 : 1;
 
 				if(m_enCommsSetting == Valmebex.SerialComms.enCommsSettings.METHOD_BROADBAND && ProgressBarUpdate != null)
@@ -323,12 +326,12 @@ namespace DalleRex.PrimeLogControl
                         if (eventLogging)
                             break;
                     }
-                    eventMemSize = Convert.ToUInt32(reserveEvent);
-					m_ulMemAvailable -= eventMemSize*8;
+                    eventMemSize[loggCntr] = Convert.ToUInt32(reserveEvent);
+					m_ulMemAvailable -= eventMemSize[loggCntr]*8;
 					m_ulMemAvailable = Convert.ToUInt32(CalcNumCyclicBytesPerDay(loggCntr, Convert.ToUInt32(m_ulMemAvailable)));
 
 					// reserve space for the events
-					if((retval = ReserveEventMemory(loggCntr, eventMemSize)) != enComms.COMMS_NO_ERR)
+					if((retval = ReserveEventMemory(loggCntr, eventMemSize[loggCntr])) != enComms.COMMS_NO_ERR)
 						goto Cleanup;
 
 					// set available mem for calcs
@@ -379,7 +382,8 @@ namespace DalleRex.PrimeLogControl
 
 				communication.CommandAdd.Slave = 0;		// switch slave 2 modify host data
 
-				retval = SetAllHostInfo();
+				if((retval = SetAllHostInfo()) != enComms.COMMS_NO_ERR)
+					goto Cleanup;
 
                 CmdHostInfo.enHostBlock updateChannels = CmdHostInfo.enHostBlock.Unknown;
 
@@ -412,10 +416,15 @@ namespace DalleRex.PrimeLogControl
                                         break;
                                     }
                                 }
+                                else
+                                    goto Cleanup;
                             }
                         }
                         else
+                        {
+                            retval = enComms.COMMS_AUTOZERO_ERR;
                             goto Cleanup;
+                        }
                     }	// cannot read analog pressure chan on an 1F
                     //
                     // SET ANALOGUE HOST INFO
@@ -437,7 +446,7 @@ namespace DalleRex.PrimeLogControl
                     if (!retab)
                         Connect();
 
-                    if (eventMemSize == uint.MaxValue || (retval = ReserveEventMemory(loggCntr, eventMemSize)) != enComms.COMMS_NO_ERR)
+                    if (eventMemSize[loggCntr] == uint.MaxValue || (retval = ReserveEventMemory(loggCntr, eventMemSize[loggCntr])) != enComms.COMMS_NO_ERR)
                         goto Cleanup;
 
                     if (retab==false)
@@ -659,7 +668,7 @@ namespace DalleRex.PrimeLogControl
 											retval = false;
 
 										// wait for call to proceed
-										if(communication.Modem.WaitForConnection() && !UpdateCommsProgress())
+										if(!communication.Modem.WaitForConnection() || !UpdateCommsProgress())
 											retval = false;
 
 										communication.Serial = (Valmebex.SerialComms.SerialPort)communication.Modem;
@@ -801,6 +810,7 @@ namespace DalleRex.PrimeLogControl
 
 			for(iLogBoardCntr = 0; iLogBoardCntr < numLogBoards; iLogBoardCntr++)
 			{
+				communication.CommandAdd.Slave = iLogBoardCntr;
 				int modCntr = 0;
 				do
 				{
@@ -837,6 +847,7 @@ namespace DalleRex.PrimeLogControl
 			}
 			
 Cleanup:
+			communication.CommandAdd.Slave = 0;
 			return functret;
 		}
 		#endregion

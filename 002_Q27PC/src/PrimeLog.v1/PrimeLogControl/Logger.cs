@@ -77,7 +77,7 @@ namespace DalleRex.PrimeLogControl
 					{
 						if (cmdLogging.MeasureInt == 0) 
 						{
-							return enRetVal;
+							break;
 						}
 
 						uint ulRVT = (uint)m_objJulianConversion.LoggerTimeToJulian(cmdLogging.TimeOfValue(cmdLogging.NextPos));
@@ -489,7 +489,7 @@ namespace DalleRex.PrimeLogControl
 
 				 uint uiVal = Convert.ToUInt32(a_bytFrom[j++]);
 
-				tmpValue = CalibrateValue(blnRetVal, a_intSize, a_objChannel, i, CVR, uiVal, a_intFuncType, ref a_shtTimeto);
+				tmpValue = CalibrateValue(ref blnRetVal, a_intSize, a_objChannel, i, CVR, uiVal, a_intFuncType, ref a_shtTimeto);
 
 				if (tmpValue == FLOAT_NO_VALUE || (tmpValue == FLOAT_OVER_RANGE) || (tmpValue == FLOAT_UNDER_RANGE))
 				{
@@ -507,10 +507,11 @@ namespace DalleRex.PrimeLogControl
 		public double CalibrateValue(Channel a_objChannel, int a_intCVR, uint a_intFrom)
 		{
 			short[] shtTimeTo = new short[2];
-			return CalibrateValue(false, 1, a_objChannel, 1, a_intCVR, a_intFrom, 1, ref shtTimeTo);
+			bool blnTimeData = false;
+			return CalibrateValue(ref blnTimeData, 1, a_objChannel, 1, a_intCVR, a_intFrom, 1, ref shtTimeTo);
 		}
 
-		public double CalibrateValue(bool a_blnTimeData, int a_intSize, Channel a_objChannel, int a_intIndex, int a_intCVR, uint a_intFrom, int a_intFuncType, ref short[] a_shtTimeto)
+		public double CalibrateValue(ref bool a_blnTimeData, int a_intSize, Channel a_objChannel, int a_intIndex, int a_intCVR, uint a_intFrom, int a_intFuncType, ref short[] a_shtTimeto)
 		{
 			double tmpValue=0.0;
 			short shtTmp=0;
@@ -683,7 +684,7 @@ namespace DalleRex.PrimeLogControl
 
 			communication.Serial.Disconnect();
 
-			if (!blnAutoZero)
+			if (!blnAutoZero && enFuncRetVal == enComms.COMMS_NO_ERR)
 			{
 				LoggingFunctionEnum uom = LoggingFunctionEnum.None;
 				DataUnitsType dataUnits = new DataUnitsType();
@@ -805,18 +806,18 @@ namespace DalleRex.PrimeLogControl
 						return enComms.COMMS_CONNECT_ERR;
 					}
 				}
+			}
 				
-				if (communication.Read(cmdInfo) != RxTx.LoggerResponse.LR_SUCCESS)
-				{
-					enRetVal = enComms.COMMS_CONNECT_ERR;
-					communication.Serial.Disconnect();
-				}
-				else
-				{
-					communication.Read(cmdReset);
-				}
+			if (communication.Read(cmdInfo) != RxTx.LoggerResponse.LR_SUCCESS)
+			{
+				enRetVal = enComms.COMMS_CONNECT_ERR;
 				communication.Serial.Disconnect();
 			}
+			else
+			{
+				communication.Read(cmdReset);
+			}
+			communication.Serial.Disconnect();
 			return enRetVal;
 		}
 	}

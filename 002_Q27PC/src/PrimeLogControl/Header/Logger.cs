@@ -217,9 +217,7 @@ namespace DalleRex.PrimeLogControl
         private float ByteArrayToFloat(Byte[] a_bytSource, int a_intStartIndex)
         {
 
-            int intValue = BitConverter.ToInt32(a_bytSource,a_intStartIndex);
-
-            float fltReturn = (Convert.ToSingle (intValue));
+            float fltReturn = BitConverter.ToSingle(a_bytSource,a_intStartIndex);
 
             return (fltReturn);
         }

@@ -77,6 +77,7 @@ namespace DalleRex.PrimeLogControl.Sensors
        
         public AnalogueSensor(int a_intSensType)
         {
+            m_intSensorIndex  = -1;
             SetSensor(a_intSensType);
         }
 
@@ -165,6 +166,10 @@ namespace DalleRex.PrimeLogControl.Sensors
                             {
                                 m_objSensorType.Offset = 400;
                             }
+                            else
+                            {
+                                m_objSensorType.Offset = 0;
+                            }
                             m_objSensorType.Range = PLUtility.Instance.SensorNumberToRange(intSensorIndex);
                         } break;
                 }
@@ -175,7 +180,7 @@ namespace DalleRex.PrimeLogControl.Sensors
         public Boolean SetApplication(enAnaApp a_intApplication)
         {
 
-            if (m_intApplication != a_intApplication)
+            if (m_intApplication != a_intApplication || m_objApplication == null)
             {
                 m_intApplication = a_intApplication;
                 switch (a_intApplication)
@@ -286,7 +291,7 @@ namespace DalleRex.PrimeLogControl.Sensors
 
         public Int32 UnCalAnalogueValue(double a_dblValue, Boolean a_bolUseOffset, Boolean a_bolGrndLevel)
         {
-            m_objApplication.UnCalAppValue(a_dblValue);
+            a_dblValue = m_objApplication.UnCalAppValue(a_dblValue);
             return m_objSensorType.UnCalPressureValue(a_dblValue, a_bolUseOffset, a_bolGrndLevel);
         }
     }

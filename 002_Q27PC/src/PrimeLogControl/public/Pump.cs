@@ -178,7 +178,7 @@ namespace DalleRex.PrimeLogControl
 		/// </returns>
 		public override int GetLoggingFuncCVR(LoggerData a_objLoggerData)
 		{
-			if (a_objLoggerData.ChannelNumber == enChanNum.CHANNEL_DIG1A)
+			if (a_objLoggerData.ChannelNumber == enChanNum.CHANNEL_DIG1A || a_objLoggerData.ChannelNumber == enChanNum.CHANNEL_DIG2A)
 				return 16;
 			else
 				return 17;

@@ -191,7 +191,7 @@ namespace DalleRex.PrimeLogControl
 			structKb[19]  = new doubleLookup( 0.95 , 0.001467);
 			structKb[20]  = new doubleLookup( 1.00 , -0.0009);
 
-			while (intCnt > 0)
+			while (intCnt >= 0)
 			{
 				dblIngradient = a_dblbB - structKb[intCnt].Param1;
 				if (dblIngradient > 0.0) // find the specific dblIngradient
@@ -201,7 +201,7 @@ namespace DalleRex.PrimeLogControl
 				intCnt--;
 			}
 
-			if (intCnt == 0)
+			if (intCnt < 0)
 			{
 				return 0.0024500;
 			}

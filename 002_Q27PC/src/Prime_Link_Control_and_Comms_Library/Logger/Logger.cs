@@ -373,6 +373,7 @@ namespace DalleRex.PrimeLogControl
 
 					if ((enRetval = communication.Read(cmdRam)) == RxTx.LoggerResponse.LGR_OK)
 					{
+						fFirstBlock = false;
 						for (int i = 0; i < arrbytBlockLinks.Length; i++)
 						{
 							arrbytBlockLinks[i] = cmdRam.Data[i];
@@ -470,6 +471,10 @@ namespace DalleRex.PrimeLogControl
                                 break;
                             }
                         }
+                        if (retVal == enComms.COMMS_ABORTED)
+                        {
+                            break;
+                        }
 
                         nCurrentEvent += eventDataCmd.NumEvents;
                         nCurrentEvent %= eventStatusCmd.EventCount;
@@ -481,6 +486,10 @@ namespace DalleRex.PrimeLogControl
                     eventDataCmd.NumEvents = 0;
                     communication.Read(eventDataCmd);
                 }
+            }
+            else
+            {
+                return enComms.COMMS_RDEVENT_ERR;
             }
 
             WriteSystemEventToEventLog(SystemEventState.ProgrammedButtonPressSystemEvent);
@@ -538,6 +547,10 @@ namespace DalleRex.PrimeLogControl
                             cmdLogging.CVR = (byte)loggChan.GetLoggingFuncCVR(i);
                             if ((enRetval = communication.Read(cmdLogging)) != RxTx.LoggerResponse.LGR_OK)
                             {
+                                if (enRetval != RxTx.LoggerResponse.LR_NODATA)
+                                {
+                                    return enComms.COMMS_RDLOGFUNC_ERR;
+                                }
                                 continue;
                             }
 
@@ -902,6 +915,10 @@ namespace DalleRex.PrimeLogControl
                     {
                         UnPackData(singleAnalogueChannelByte, commandPacket.Data);
                     }
+                    else
+                    {
+                        return enComms.COMMS_RDHOST_ERR;
+                    }
                 }
             }
 
@@ -922,6 +939,10 @@ namespace DalleRex.PrimeLogControl
                     if (ReadHostBlock(commandPacket))
                     {
                         UnPackData(singleDigitalChannelByte, commandPacket.Data);
+                    }
+                    else
+                    {
+                        return enComms.COMMS_RDHOST_ERR;
                     }
                 }
             }

@@ -872,13 +872,15 @@ namespace DalleRex.PrimeLogControl
 
 						// save the existing event log (for comparison purposes)
 						if (i == 0) EventLog.ClearAllData();
-						ReadEventLog(i);
+						if ((commsErr = ReadEventLog(i)) != enComms.COMMS_NO_ERR)
+							break;
 
 						communication.Set(cmdMemAllocation);
 
 					
 						// Then readback any new data
-						commsErr = ReadbackNewData(i, cmdDateTime, result);									
+						if ((commsErr = ReadbackNewData(i, cmdDateTime, result)) != enComms.COMMS_NO_ERR)
+							break;
 					}
 
 					communication.CommandAdd.Slave = 0;

@@ -140,13 +140,13 @@ namespace DalleRex.PrimeLogControl
 			sA[14] = new doubleLookup(90,0.000885);
 
 			int intLoop;
-			for (intLoop = 14;intLoop>0;intLoop--)
+			for (intLoop = 13;intLoop>=0;intLoop--)
 			{
 				dblDifference = a_dblTheta - sA[intLoop].Param1 ;
 				if (dblDifference>0) break;
 			}
 
-			if (intLoop == 0) 
+			if (intLoop < 0) 
 			{
 				return (0.002723);
 			}
@@ -187,13 +187,13 @@ namespace DalleRex.PrimeLogControl
 			sA[14] = new doubleLookup(90,0.5779);
 
 			int intLoop;
-			for (intLoop = 14;intLoop>0;intLoop--)
+			for (intLoop = 13;intLoop>=0;intLoop--)
 			{
 				dblDifference = a_dblTheta - sA[intLoop].Param1 ;
 				if (dblDifference>0) break;
 			}
 
-			if (intLoop == 0) 
+			if (intLoop < 0) 
 			{
 				return (0.5921);
 			}

@@ -230,7 +230,7 @@ namespace DalleRex.PrimeLogControl
 
 			// Default to no start or end times
 			DateTime dtStartTime = ((EventLogEntry) m_arEventData[0]).m_dtDateTime;
-			DateTime dtEndTime = ((EventLogEntry) m_arEventData[m_arEventData.Count - 1]).m_dtDateTime;
+			DateTime dtEndTime = DateTime.MaxValue;
 
 			// Update start/end times if they've been set by the caller
 			if (a_ulStartTime != 0)
@@ -328,7 +328,7 @@ namespace DalleRex.PrimeLogControl
 
 			// Default to no start or end times
 			DateTime dtStartTime = ((EventLogEntry) m_arEventData[0]).m_dtDateTime;
-			DateTime dtEndTime = ((EventLogEntry) m_arEventData[m_arEventData.Count - 1]).m_dtDateTime;
+			DateTime dtEndTime = DateTime.MaxValue;
 
 			// Update start/end times if they've been set by the caller
 			if (a_ulStartTime != 0)

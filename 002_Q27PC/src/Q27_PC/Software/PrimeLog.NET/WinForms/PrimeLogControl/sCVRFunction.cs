@@ -59,7 +59,7 @@ namespace DalleRex.PrimeLogControl
 		/// <param name="a_intType">Function type</param>
         public sCVRFunction(int a_intCVR,enChanNum a_intChannel,string a_strFuncDesc,int a_intSize,enLogFuncType a_intType)
 		{
-            m_intCVR = a_intCVR;
+            CVR = a_intCVR;
             m_intChannel = a_intChannel;
             m_strFuncDesc = a_strFuncDesc;
             m_intSize = a_intSize;
