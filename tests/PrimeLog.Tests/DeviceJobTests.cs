@@ -173,6 +173,13 @@ namespace PrimeLog.Tests
             Assert.Equal(enEventType.EVENT_GTTHRES, high.EventType);
             Assert.Equal(60f, high.HighThreshold, 1.1f);
             Assert.Equal(enEventType.EVENT_GTTHRES, copy.LoggChannel[(int)enChanNum.CHANNEL_ANA2].m_objLoggerData[(int)enLogFuncType.FUNC_AVERAGE].mEvent[0].EventType);
+
+            logger.m_bolAutoZero1 = true;
+            logger.LoggChannel[(int)enChanNum.CHANNEL_ANA1].AnaSensor.SetSensor((int)enAnaSens.VOLTAGE_2V);
+            using (new DialogAnswerer(DialogResult.OK))
+            {
+                Assert.Equal(enComms.COMMS_AUTOZERO_ERR, logger.Program());
+            }
         }
         [Fact]
         public void ReadBackGetsCalibratedReadingsEventsAndSetsTheClock()
@@ -223,6 +230,8 @@ namespace PrimeLog.Tests
             device.SetNvr(420, 3200 * 16);
             device.ClockOffset = TimeSpan.FromMinutes(-10);
 
+            device.SoftwareMajor = 2;
+            device.SoftwareMinor = 30;
             Logger reader = new Logger(new SerialPortSettings { PortName = "COM23" });
             Assert.Equal(enComms.COMMS_NO_ERR, reader.ReadConfig(true, true));
             Assert.Equal(enComms.COMMS_NO_ERR, reader.ReadBack(false, true, true));
@@ -250,6 +259,13 @@ namespace PrimeLog.Tests
             Assert.Equal(TimeSpan.FromMinutes(15), exported.DataInterval);
             Assert.Equal(Julian.JulianToDateTime(Julian.LoggerTimeToJulian(first)), exported.StartTime);
             Assert.Equal(readings.Data.Cast<double>(), exported.Readings.Cast<double>());
+
+            device.Boards[0].LoggingFunctions[13] = new StandInLoggingFunction { Config = new DataLogging { CVR = 13, MeasureInt = 16, LogParam = 2 }.Data };
+            device.Ram[65578 + 11 * 240] = 0x30;
+            device.Ram[65578 + 12 * 240 + 1] = 0x03;
+            Assert.Equal(enComms.COMMS_NO_ERR, reader.ReadBack(true, true, true));
+            Assert.Equal(9, device.Ram[0x10000 + 8 * 2]);
+            Assert.False(device.Ram.ContainsKey(0x10000 + 5 * 2));
 
             device.Boards[0].EventCapacity = 40;
             device.Boards[0].OldestEvent = 0;

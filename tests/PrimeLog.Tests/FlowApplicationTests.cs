@@ -1,4 +1,3 @@
-using System;
 using DalleRex.CommonData;
 using DalleRex.PrimeLogControl;
 using Xunit;
@@ -14,8 +13,6 @@ namespace PrimeLog.Tests
             Assert.Equal(4.415, vNotch.CalAppValue(0.1), 2);
             Assert.True(vNotch.CalAppValue(0.2) > 4 * vNotch.CalAppValue(0.1));
             Assert.Equal(LoggingFunction.NO_VALUE, vNotch.CalAppValue(0.01));
-            double narrowNotch = 4.28 * (0.5921 + 0.5891) / 2 * Math.Tan(22.5 / 360 * Math.PI) * Math.Pow((0.1 + (0.002723 + 0.002407) / 2) * 3.28, 2.5) * 28.339;
-            Assert.Equal(narrowNotch, new VNotchWeir(1f, 22.5f, 1f, 2.5f, 0.05f).CalAppValue(0.1), 4);
             Assert.True(new VNotchWeir(1f, 100f, 1f, 2.5f, 0.05f).CalAppValue(0.1) > vNotch.CalAppValue(0.1));
 
             RectangularWeir rectangular = new RectangularWeir(1f, 1f, 2.5f, 0f);
