@@ -21,7 +21,7 @@ namespace Valmebex.Utilities
         const string VERSION_TAG = "PackageVersion";
         const string SIZE_TAG = "Size";
         const string MAXCHANNELS_TAG = "MaxChannels";
-        static readonly Dictionary<string, XmlSerializer> s_Serializers = new Dictionary<string, XmlSerializer>();
+        static readonly Dictionary<string, XmlSerializer> m_Serializers = new Dictionary<string, XmlSerializer>();
         #endregion Private Members
 
         #region Public Members
@@ -169,13 +169,13 @@ namespace Valmebex.Utilities
                 additonalTypes.AddRange(assembly.GetTypes().Where(t => { return typeof(XMLBinaryPackageInfo).IsAssignableFrom(t); }));
 
             string key = string.Join(";", additonalTypes.Select(t => t.AssemblyQualifiedName));
-            lock (s_Serializers)
+            lock (m_Serializers)
             {
                 XmlSerializer serializer;
-                if (!s_Serializers.TryGetValue(key, out serializer))
+                if (!m_Serializers.TryGetValue(key, out serializer))
                 {
                     serializer = new XmlSerializer(typeof(XMLBinaryPackage), additonalTypes.ToArray());
-                    s_Serializers[key] = serializer;
+                    m_Serializers[key] = serializer;
                 }
                 return serializer;
             }
