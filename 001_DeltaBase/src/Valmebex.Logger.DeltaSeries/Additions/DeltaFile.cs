@@ -155,8 +155,7 @@ namespace Valmebex.Logger.DeltaSeries.Additions
                 l_mantissa = (1 + (l_mantissa/16384.0f)) * ((float)Math.Pow(2, ((float)l_exponent - 31)));
             }
 
-            float l_result = (l_sign == 0) ? l_mantissa : -l_mantissa;
-            return l_result;
+            return (l_sign == 0) ? l_mantissa : -l_mantissa;
         }
 
         private static UInt32 DecodeValue(List<byte> arBytes, int index, int count)

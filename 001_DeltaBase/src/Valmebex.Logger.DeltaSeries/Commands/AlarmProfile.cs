@@ -132,14 +132,12 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 
         public override string ToString()
         {
-            string value = base.ToString().Replace(",", "");
-            return value;
+            return base.ToString().Replace(",", "");
         }
 
         public override string ToString(CommandFormat format)
         {
-            string value = base.ToString(format).Replace(",", "");
-            return value;
+            return base.ToString(format).Replace(",", "");
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         protected override bool OnParse(string strCommand, out CommandFormatErrorReport error)
         {
             bool success = base.OnParse(strCommand, out error);
-            if (success && (int)Interval == 0)
+            if (success && Interval == TimeInterval.OFF)
             {
                 error = new HeaderTimeIntervalErrorReport(strCommand, this);
                 return false;

@@ -94,8 +94,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 
         public override bool VerifyResponse(string a_Data)
         {
-            bool result = m_writefile.VerifyResponse(a_Data);
-            return result;
+            return m_writefile.VerifyResponse(a_Data);
         }
 
         public override bool VerifyPrefix(string prefixToCheck)
