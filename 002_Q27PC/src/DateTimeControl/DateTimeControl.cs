@@ -122,8 +122,7 @@ namespace DalleRex.DateTimeControl
             {
                 System.Drawing.Rectangle rct;
                 Win32.GetWindowRect(_hWnd, out rct);
-                System.Drawing.Size Size = new System.Drawing.Size(rct.Width - rct.Left, rct.Height - rct.Top);
-                return Size;
+                return new System.Drawing.Size(rct.Width - rct.Left, rct.Height - rct.Top);
             }
             set
             {
@@ -140,8 +139,7 @@ namespace DalleRex.DateTimeControl
             {
                 System.Drawing.Rectangle rct;
                 Win32.GetWindowRect(_hWnd, out rct);
-                System.Drawing.Point Location = new System.Drawing.Point(rct.Left, rct.Top);
-                return Location;
+                return new System.Drawing.Point(rct.Left, rct.Top);
             }
             set
             {

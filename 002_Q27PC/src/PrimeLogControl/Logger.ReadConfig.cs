@@ -369,7 +369,7 @@ namespace DalleRex.PrimeLogControl
                 if ((enRetval = communication.Read(cmdLogging, cmdLogging.ReadNext(communication.CommandAdd))) == RxTx.LoggerResponse.LGR_OK)
 				{
                     cmdRam.Address = Convert.ToUInt32(((cmdLogging.CVR /*block ID*/ - 1) * 240) + 65578);
-                    cmdRam.Length = (byte)64;
+                    cmdRam.Length = 64;
 
 					if ((enRetval = communication.Read(cmdRam)) == RxTx.LoggerResponse.LGR_OK)
 					{
@@ -447,7 +447,7 @@ namespace DalleRex.PrimeLogControl
                     while (nCurrentEvent != eventStatusCmd.CurrentEvent)
                     {
                         eventDataCmd.EventPosition = nCurrentEvent;
-                        eventDataCmd.NumEvents = (byte)15;
+                        eventDataCmd.NumEvents = 15;
 
                         if (communication.Read(eventDataCmd) != RxTx.LoggerResponse.LGR_OK)
                         {
@@ -663,7 +663,7 @@ namespace DalleRex.PrimeLogControl
                                 }
                                 if (enRetval == RxTx.LoggerResponse.LGR_OK)
                                 {
-                                    cmdLogging.LoggedData.NumValues = (byte)0;
+                                    cmdLogging.LoggedData.NumValues = 0;
                                     if (((Convert.ToInt32(cmdLogging.LogParam) & 7) == 3) && cmdLogging.LoggedData.Position == 0 && cmdLogging.OldestPos != 0)
                                     {
                                         cmdLogging.LoggedData.Position = cmdLogging.ValueCount - 1; //Index starts at zero

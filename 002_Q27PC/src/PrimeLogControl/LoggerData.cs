@@ -295,8 +295,8 @@ namespace DalleRex.PrimeLogControl
 
 			}
 
-			a_objCmdSetFunction.OverRange = (short) 32000;
-			a_objCmdSetFunction.UnderRange = Convert.ToInt16(-32000);
+			a_objCmdSetFunction.OverRange = 32000;
+			a_objCmdSetFunction.UnderRange = -32000;
 
 			a_objCmdSetFunction.AltBandStatus = 0;
 			a_objCmdSetFunction.AltMeasureInt = 0;

@@ -86,15 +86,15 @@ namespace DalleRex.PrimeLogControl.Sensors
 						break;
 					case CmdHostDigitalInfo.enDigApp.DIG_RAIN:
 						m_objDigitalApplication = new RainGauge();
-						m_bytSensorConfig = (byte)(RAIN_GAUGE | (byte)8);
+						m_bytSensorConfig = (byte)(RAIN_GAUGE | 8);
 						break;
 					case CmdHostDigitalInfo.enDigApp.DIG_PUMP:
 						m_objDigitalApplication = new Pump();
-						m_bytSensorConfig = (byte)(RAIN_GAUGE | (byte)8);
+						m_bytSensorConfig = (byte)(RAIN_GAUGE | 8);
 						break;
 					case CmdHostDigitalInfo.enDigApp.DIG_OVERFLOW:
 						m_objDigitalApplication = new OverflowSensor();
-						m_bytSensorConfig = (byte)(RAIN_GAUGE | (byte)8);
+						m_bytSensorConfig = (byte)(RAIN_GAUGE | 8);
 						break;
 				}
 				return (true);

@@ -110,22 +110,22 @@ namespace DalleRex.PrimeLogControl.Sensors
 					if( a_objLoggerData.MeasurementInterval == 1 )
 					{
 
-						a_LoggingFuncParams[intCnt].CVR = (byte) 11 ;
+						a_LoggingFuncParams[intCnt].CVR = sCVRFunction.CVR_ANALOG_CUR ;
 						a_LoggingFuncParams[intCnt].MeasureInt = 1 ;
 						a_LoggingFuncParams[intCnt++].SamplePeriod = System.Convert.ToByte( PLUtility.Instance.MeasIntToSampPer(a_objLoggerData.MeasurementInterval) ) ;
 
-						a_LoggingFuncParams[intCnt].CVR = (byte) 12 ;
+						a_LoggingFuncParams[intCnt].CVR = sCVRFunction.CVR_ANALOG_AVG ;
 						a_LoggingFuncParams[intCnt].MeasureInt = 0 ;
 						a_LoggingFuncParams[intCnt++].SamplePeriod = System.Convert.ToByte( PLUtility.Instance.SampPerToIndex(60) ) ;
 					}
 					else
 					{
-						a_LoggingFuncParams[intCnt].CVR = (byte) 12 ;
+						a_LoggingFuncParams[intCnt].CVR = sCVRFunction.CVR_ANALOG_AVG ;
 						a_LoggingFuncParams[intCnt].MeasureInt = System.Convert.ToByte(  a_objLoggerData.MeasurementInterval ) ;
 						a_LoggingFuncParams[intCnt].SamplePeriod = System.Convert.ToByte( PLUtility.Instance.MeasIntToSampPer(a_objLoggerData.MeasurementInterval )) ;
 						intCnt++ ;
 
-						a_LoggingFuncParams[intCnt].CVR = (byte) 11 ;
+						a_LoggingFuncParams[intCnt].CVR = sCVRFunction.CVR_ANALOG_CUR ;
 						a_LoggingFuncParams[intCnt].MeasureInt = 0 ;
 						a_LoggingFuncParams[intCnt++].SamplePeriod = System.Convert.ToByte( PLUtility.Instance.MeasureInterval[a_objLoggerData.MeasurementInterval].AnalogueSamplePercentage ) ;
 					}
